@@ -1,0 +1,10 @@
+using UnityEngine;
+using Assets.Script.Data;
+
+public class CoinCollider : MonoBehaviour {
+
+    public CurrencyCoin currencyCoin;
+    #region MonoBehaviour
+
+    #endregion
+}

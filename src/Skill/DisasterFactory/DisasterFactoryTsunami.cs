@@ -1,0 +1,23 @@
+using Assets.Script.Utilities;
+using UnityEngine;
+
+namespace Assets.Script.Skill.DisasterFactory
+{
+    /// <summary>
+    /// Spawns tsunamis from the pool; the prefab must carry a DisasterBase component.
+    /// </summary>
+    public class DisasterFactoryTsunami : AbstractDisasterFactory
+    {
+        public override DisasterBase OnCreateDisaster(int stage, Vector3 pos, Vector3 dir)
+        {
+            EDisasterType type = EDisasterType.TSUNAMI;
+
+            // using sim pool
+            GameObject goDisaster = SimpleObjectPool.Instance.SpawnObject(EPoolObjectType.DISASTER_TSUNAMI);
+            DisasterBase disaster = goDisaster.GetComponent<DisasterBase>();
+
+            OnInitCreation(type, disaster, stage, pos, dir);
+            return disaster;
+        }
+    }
+}
