@@ -1,0 +1,67 @@
+// Stand-in for UnityEngine.Component (Unity engine): something attached to a GameObject, with the
+// component lookups (GetComponent, GetComponentInChildren, ...) the game calls.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    /// <summary>A part of a GameObject; created by GameObject.AddComponent.</summary>
+    public class Component : Object
+    {
+        internal GameObject _gameObject;
+
+        public GameObject gameObject { get { return _gameObject; } }
+        public Transform transform { get { return _gameObject._transform; } }
+
+        public string tag
+        {
+            get { return _gameObject.tag; }
+            set { _gameObject.tag = value; }
+        }
+
+        public bool CompareTag(string tag) { return _gameObject.tag == tag; }
+
+        public T GetComponent<T>() { return Pick<T>(_gameObject); }
+
+        public Component GetComponent(Type type) { return _gameObject.GetComponent(type); }
+
+        /// <summary>The first T on this object or below it (active objects only unless includeInactive).</summary>
+        public T GetComponentInChildren<T>(bool includeInactive = false)
+        {
+            T[] all = GetComponentsInChildren<T>(includeInactive);
+            return all.Length > 0 ? all[0] : default(T);
+        }
+
+        /// <summary>Every T on this object and below it, depth first.</summary>
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        {
+            List<T> found = new List<T>();
+            Collect(transform, includeInactive, found);
+            return found.ToArray();
+        }
+
+        private static void Collect<T>(Transform t, bool includeInactive, List<T> found)
+        {
+            if (!includeInactive && !t._gameObject.activeInHierarchy) return;
+            foreach (Component c in t._gameObject._components) if (c is T) found.Add((T)(object)c);
+            foreach (Transform child in t._children) Collect(child, includeInactive, found);
+        }
+
+        /// <summary>The first T on this object or one of its parents.</summary>
+        public T GetComponentInParent<T>()
+        {
+            for (Transform t = transform; (object)t != null; t = t._parent)
+            {
+                T c = Pick<T>(t._gameObject);
+                if (c != null) return c;
+            }
+            return default(T);
+        }
+
+        internal static T Pick<T>(GameObject go)
+        {
+            foreach (Component c in go._components) if (c is T) return (T)(object)c;
+            return default(T);
+        }
+    }
+}

@@ -1,0 +1,47 @@
+// Stand-in for UnityEngine.Input, Screen, KeyCode, TouchPhase and Touch (Unity engine): the pointer
+// and touches are whatever the host sets; there is no keyboard.
+namespace UnityEngine
+{
+    /// <summary>Pointer and touch state, set by the host.</summary>
+    public static class Input
+    {
+        public static Vector3 mousePosition;
+        public static Touch[] touches = new Touch[0];
+
+        public static int touchCount { get { return touches.Length; } }
+
+        public static Touch GetTouch(int index) { return touches[index]; }
+
+        /// <summary>Always false: no key is ever pressed.</summary>
+        public static bool GetKeyDown(KeyCode key) { return false; }
+    }
+
+    /// <summary>One finger on the screen.</summary>
+    public struct Touch
+    {
+        public TouchPhase phase;
+        public Vector2 position;
+    }
+
+    public enum TouchPhase
+    {
+        Began = 0,
+        Moved = 1,
+        Stationary = 2,
+        Ended = 3,
+        Canceled = 4
+    }
+
+    public enum KeyCode
+    {
+        None = 0,
+        Tab = 9
+    }
+
+    /// <summary>The screen size in pixels (settable by the host).</summary>
+    public static class Screen
+    {
+        public static int width = 1920;
+        public static int height = 1080;
+    }
+}
