@@ -1,10 +1,7 @@
-using Assets.Script.Financial;
 using Assets.Script.Manager;
-using Assets.Script.Communication;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using UnityEngine.Assertions;
 
 /// <summary>
 /// Survivor screen that runs in normal time and does nothing on show or hide.

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Assets.Script.Data;
 using Assets.Script.Localization;
-using Assets.Script.Plugin.API;
 using Assets.Script.Plugin.Models;
 using Assets.Script.Plugin.StaticSync;
 using Assets.Script.Plugin.Utilities;

@@ -1,12 +1,9 @@
-using Assets.Script.Character;
 using Assets.Script.Data;
-using Assets.Script.Ending;
 using Assets.Script.Manager;
 using Assets.Script.Manager.General;
 using Assets.Script.Plugin.Utilities;
 using Assets.Script.SaveLoad;
 using Assets.Script.UI;
-using Assets.Script.UI.Tutorial;
 using Assets.Script.Utilities;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using Assets.Script.Manager.General;
 using Assets.Script.SaveLoad;
 using Assets.Script.UI;
-using Assets.Script.UI.Tutorial;
 using Assets.Script.Utilities;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Assets.Script.Data;
 using Assets.Script.Localization;
-using Assets.Script.Ending;
 using Assets.Script.SaveLoad;
 using Assets.Script.Manager.General;
 

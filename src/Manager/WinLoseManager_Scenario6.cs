@@ -1,4 +1,3 @@
-using Assets.Script.Ending;
 using Assets.Script.Localization;
 using Assets.Script.Manager.General;
 using UnityEngine;

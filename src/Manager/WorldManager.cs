@@ -8,7 +8,6 @@ using Debug = UnityEngine.Debug;
 
 using Assets.Script.Cameras;
 using Assets.Script.Data;
-using Assets.Script.General;
 using Assets.Script.GamePlay.Visual;
 using Assets.Script.Localization;
 using Assets.Script.Manager.General;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Script.Audio;
 using Assets.Script.Data;
 using Assets.Script.Manager;
 using Assets.Script.SaveLoad;

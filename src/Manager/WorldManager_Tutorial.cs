@@ -4,7 +4,6 @@ using UnityEngine;
 using Assets.Script.Plugin.Utilities;
 using Assets.Script.Plugin.StaticSync;
 using Assets.Script.Plugin.Models;
-using Assets.Script.Plugin.DynamicSync;
 using Assets.Script.UI;
 using Assets.Script.Data;
 using Assets.Script.Cameras;

@@ -4,6 +4,7 @@ using Assets.Script.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Threading;
+using UnityEngine;
 
 
 namespace Assets.Script.Notifications

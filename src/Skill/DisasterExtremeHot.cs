@@ -1,4 +1,3 @@
-using Assets.Script.Common;
 using Assets.Script.Data;
 using Assets.Script.GamePlay.Visual;
 using Assets.Script.Manager;

@@ -1,6 +1,5 @@
 using Assets.Script.GamePlay.Visual;
 using Assets.Script.Manager;
-using Assets.Script.Physics;
 using System.Collections.Generic;
 using Assets.Script.Plugin.Utilities;
 using System.Linq;

@@ -1,10 +1,7 @@
-using Assets.Script.Common;
 using Assets.Script.Data;
 using Assets.Script.GamePlay.Visual;
 using Assets.Script.Manager;
 using UnityEngine;
-using Assets.Script.AI;
-using Assets.Script.Physics;
 using Assets.Script.Plugin.StaticSync;
 using Assets.Script.Plugin.Models;
 

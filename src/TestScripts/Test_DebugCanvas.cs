@@ -1,5 +1,4 @@
 using UnityEngine;
-using Assets.Script.Gameplay;
 using Assets.Script.UI;
 using Assets.Script.Localization;
 using DataTrack;

@@ -7,8 +7,6 @@ using UnityEngine.EventSystems;
 using Assets.Script.Utilities;
 using Assets.Script.Cameras;
 using Assets.Script.Localization;
-using Assets.Script.Tutorials;
-using Assets.Script.UI.Widgets.Pop_Up;
 using Assets.Script.Plugin.Utilities;
 using Assets.Script.Plugin.StaticSync;
 using Assets.Script.Plugin.Models;

@@ -9,7 +9,6 @@ using Assets.Script.Data;
 using Assets.Script.Localization;
 using Assets.Script.Manager;
 using Assets.Script.Skill;
-using Assets.Script.World;
 namespace Assets.Script.UI
 {
     /// <summary>

@@ -7,7 +7,6 @@ using Assets.Script.Localization;
 using Assets.Script.SaveLoad;
 using Assets.Script.Plugin;
 using Assets.Script.Plugin.Utilities;
-using Assets.Script.Scenario;
 using Assets.Script.Manager;
 using Assets.Script.Manager.General;
 using Assets.Script.Cameras;

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 
 using Assets.Script.Manager;
 using Assets.Script.Data;
-using Assets.Script.Object;
 using Assets.Script.Manager.General;
 namespace Assets.Script.UI
 {

@@ -77,7 +77,7 @@ namespace Assets.Script.UI
             {
                 bool bIsUnLocked = false;
                 EScenarioType eScenarioType = (EScenarioType)i;
-                ScenarioRedPlanetItem item_RP = Utilities.Singleton<ScenarioRedPlanetConfig>.Instance.GetItem(i);
+                ScenarioRedPlanetItem item_RP = Plugin.Utilities.Singleton<ScenarioRedPlanetConfig>.Instance.GetItem(i);
                 int nRPCountToUnLock = item_RP != null ? item_RP.Require_Red_Planet_Number : 0;
                 // The tutorial, any scenario with a pass record, and any scenario whose config has
                 // no entry or a cost of zero count as unlocked.
@@ -138,7 +138,7 @@ namespace Assets.Script.UI
                 // the per-iteration eScenarioType, so each button passes its own scenario.
                 scenarioButton.transform.FindChild("LockSample/Btn_UnlockNow").GetComponent<Button>().onClick.AddListener(() => OnClickUnLockBtn(eScenarioType));
 
-                ScenarioOpenItem item = Utilities.Singleton<ScenarioOpenConfig>.Instance.GetItem(i);
+                ScenarioOpenItem item = Plugin.Utilities.Singleton<ScenarioOpenConfig>.Instance.GetItem(i);
                 // Is_Open == 0 overrides the lock state above: the button is disabled and shows
                 // only the coming-soon marker, whatever the currency or pass record.
                 if (item != null && item.Is_Open == 0)
@@ -196,7 +196,7 @@ namespace Assets.Script.UI
             for (int i = 0; i < scenarioButtonList.Count; i++)
             {
                 EScenarioType eScenarioType = (EScenarioType)i;
-                ScenarioRedPlanetItem item_RP = Utilities.Singleton<ScenarioRedPlanetConfig>.Instance.GetItem(i);
+                ScenarioRedPlanetItem item_RP = Plugin.Utilities.Singleton<ScenarioRedPlanetConfig>.Instance.GetItem(i);
                 int nNeedRPNumber = item_RP != null ? item_RP.Require_Red_Planet_Number : 0;
                 Button scenarioButton = scenarioButtonList[i];
                 Text text = scenarioButton.transform.FindChild("LockSample/ico_star/need_count").GetComponent<Text>();
@@ -319,7 +319,7 @@ namespace Assets.Script.UI
             ClickAvoid.SetActive(true);
             UnLockPopup.SetActive(true);
             m_eScenarioToBeUnLocked = eScenarioType;
-            ScenarioRedPlanetItem item_RP = Utilities.Singleton<ScenarioRedPlanetConfig>.Instance.GetItem((int)eScenarioType);
+            ScenarioRedPlanetItem item_RP = Plugin.Utilities.Singleton<ScenarioRedPlanetConfig>.Instance.GetItem((int)eScenarioType);
             int nConsume = item_RP != null ? item_RP.Require_Red_Planet_Number : 0;
             
             // A zero cost unlocks at once without showing the popup details; DoUnLock then hides
@@ -407,7 +407,7 @@ namespace Assets.Script.UI
         public void DoUnLock()
         {
             UnLockPopup.SetActive(false);
-            ScenarioRedPlanetItem item_RP = Utilities.Singleton<ScenarioRedPlanetConfig>.Instance.GetItem((int)m_eScenarioToBeUnLocked);
+            ScenarioRedPlanetItem item_RP = Plugin.Utilities.Singleton<ScenarioRedPlanetConfig>.Instance.GetItem((int)m_eScenarioToBeUnLocked);
             int nConsume = item_RP != null ? item_RP.Require_Red_Planet_Number : 0;
             // The cost is subtracted without a check here; OnClickUnLockBtn only offers the
             // consume button when the count covers the cost.

@@ -9,7 +9,6 @@ using Assets.Script.Plugin.StaticSync;
 using Assets.Script.Plugin.Models;
 using Assets.Script.Data;
 using Assets.Script.Manager;
-using Assets.Script.Sound;
 using Assets.Script.Localization;
 
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Assets.Script.Manager;
-using Assets.Script.AddressableAssets;
 using Assets.Script.Localization;
 using Assets.Script.Cameras;
 using Assets.Script.Data;

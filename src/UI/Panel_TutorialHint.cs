@@ -6,7 +6,6 @@ using Assets.Script.Manager;
 using Assets.Script.Plugin.Utilities;
 using Facebook;
 using DataTrack;
-using Assets.Script.Att;
 
 
 namespace Assets.Script.UI

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Assets.Script.Att;
 using Assets.Script.UI;
 using Assets.Script.Manager;
 using DataTrack;

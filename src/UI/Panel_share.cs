@@ -1,5 +1,4 @@
 using UnityEngine;
-using Assets.Script.Att;
 using Assets.Script.Manager;
 using Assets.ServiceSocial;
 

@@ -1,4 +1,3 @@
-using Assets.Script.Common;
 
 namespace Assets.Script.Plugin.Models
 {

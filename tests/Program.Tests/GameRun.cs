@@ -1,0 +1,32 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Assets.Script.Manager.General;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Program.Tests
+{
+    /// <summary>
+    /// Starts the game as the host does: a fresh world, the title scene's object with ApplicationMgr,
+    /// and frames. A run keeps its data folder so that a second run sees what the first saved.
+    /// </summary>
+    public static class GameRun
+    {
+        public static string NewDataFolder()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "program-tests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            return folder;
+        }
+
+        public static void Start(string dataFolder, int frames = 1)
+        {
+            Environment.SetEnvironmentVariable("PROGRAM_DATA_DIR", dataFolder);
+            Engine.Reset();
+            new GameObject("ApplicationMgr").AddComponent<ApplicationMgr>();
+            Engine.RunFrames(frames);
+        }
+    }
+}
