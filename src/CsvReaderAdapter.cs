@@ -114,19 +114,9 @@ public class CsvReaderAdapter
         return GetStringList(column, nLineNumber).ConvertAll(ParseInt);
     }
 
-    /// <summary>
-    /// Entries such as "1;1;1|0.5;0.5;1"; missing components read as 0.
-    /// </summary>
-    public List<Vector3> GetVector3List(string column, int nLineNumber)
+    public List<float> GetFloatList(string column, int nLineNumber)
     {
-        return GetStringList(column, nLineNumber).ConvertAll(entry =>
-        {
-            string[] parts = entry.Split(VectorSeparator);
-            return new Vector3(
-                ParseFloat(parts[0]),
-                parts.Length > 1 ? ParseFloat(parts[1]) : 0f,
-                parts.Length > 2 ? ParseFloat(parts[2]) : 0f);
-        });
+        return GetStringList(column, nLineNumber).ConvertAll(ParseFloat);
     }
 
     private static int ParseInt(string cell)

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using UnityEngine;
 
 /// <summary>
 /// One manual page: a title key and three items, each an icon path under Resources (empty hides
@@ -15,7 +14,7 @@ public class UserManualItem : ConfigTableItem
 
     public List<string> LOC_Description { get; set; }
 
-    public List<Vector3> Icon_Scale { get; set; }
+    public List<float> Icon_Scale { get; set; }
 
     public override void Read(CsvReaderAdapter csvReader, int nLineNumber)
     {
@@ -24,6 +23,6 @@ public class UserManualItem : ConfigTableItem
         LOC_Page_Title = csvReader.GetString("LOC_Page_Title", nLineNumber);
         Path_Icon = csvReader.GetStringList("Path_Icon", nLineNumber);
         LOC_Description = csvReader.GetStringList("LOC_Description", nLineNumber);
-        Icon_Scale = csvReader.GetVector3List("Icon_Scale", nLineNumber);
+        Icon_Scale = csvReader.GetFloatList("Icon_Scale", nLineNumber);
     }
 }

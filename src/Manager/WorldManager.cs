@@ -2543,7 +2543,7 @@ namespace Assets.Script.Manager
                 // record is then cleared.
                 if (_lastClickObject == clickObject && clickTime - _lastClickTime < 0.5f)
                 {
-                    if (null == TravelManager.Instance || TravelManager.Instance.CurrentTravelState == TravelManager.ETravelState.NONE)
+                    if (null == TravelManager.Instance || TravelManager.Instance.CurrentTravelState == ETravelState.NONE)
                     {
                         if (!CameraControl.Instance.SetCameraLookEarthPosition(regionBeingClicked.linkPointObject.transform.position, GameDBViewer.Instance.Debug_Camera_Focus_Size))
                         {

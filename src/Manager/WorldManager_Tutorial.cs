@@ -45,7 +45,7 @@ namespace Assets.Script.Manager
         /// </summary>
         public override int PopulationGrowthTimes
         {
-            get { return WorldManager._PopulationGrowthTimes; }
+            get { return _PopulationGrowthTimes; }
             set{}
         }
 

@@ -75,6 +75,7 @@ namespace Assets.Script.UI
         FOUNDATION_APPEAR,
         FOUNDATION_DISAPPEAR,
         COP_OPEN,
+        GOVERNMENT_ACTION,
         COP_SCENARIO2_WORLD,
         CCS_START,
         RECRUIT_FOLLOWER,

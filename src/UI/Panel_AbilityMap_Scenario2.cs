@@ -130,7 +130,7 @@ namespace Assets.Script.UI
                 // Index 2 is the awareness bar, greyed while the ability's region is in its
                 // awareness prevent countdown.
                 if (WorldManager.Instance.IsInAwarenessPreventCountDown(learntAbility.belongRegionId)){_DisplayGrayAwarnessBar(true, 2, learntAbility.belongRegionId, 0);}
-                else{_DisplayGrayAwarnessBar(false);}
+                else{_DisplayGrayAwarnessBar(false, 2);}
                 return;
             }
         }
@@ -181,7 +181,7 @@ namespace Assets.Script.UI
                 BarValueList[1].fillAmount = spreadOffset / standard;
                 BarValueList[2].fillAmount = awarenessOffset / standard;
                 if (WorldManager.Instance.IsInAwarenessPreventCountDown(learntAbility.belongRegionId)){_DisplayGrayAwarnessBar(true, 2, learntAbility.belongRegionId, 0);}
-                else{_DisplayGrayAwarnessBar(false);}
+                else{_DisplayGrayAwarnessBar(false, 2);}
                 if(!_HasLearnt(_selectedIcon.ID))
                 {
                     // Preview is current fill plus the ability's change, e.g. 0.3 + 20/100 = 0.5.
@@ -221,7 +221,7 @@ namespace Assets.Script.UI
                         BarValueList[2].fillAmount = awarenessAddOffset;
                     }
                     if (WorldManager.Instance.IsInAwarenessPreventCountDown(learntAbility.belongRegionId)){_DisplayGrayAwarnessBar(true, 2, learntAbility.belongRegionId, 0);}
-                    else{_DisplayGrayAwarnessBar(false);}
+                    else{_DisplayGrayAwarnessBar(false, 2);}
                 }
             }
 

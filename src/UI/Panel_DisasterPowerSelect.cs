@@ -61,7 +61,7 @@ namespace Assets.Script.UI
 					continue;
 				}
 				var scenarioType = (EScenarioType) item.UnlockScenario;
-				if (scenarioType == EScenarioType.None) {
+				if (scenarioType == EScenarioType.NONE) {
 					SkillMapManager.Instance.UnlockedSlots.Add(slotId);
 					hasChangedFlag = true;
 					continue;

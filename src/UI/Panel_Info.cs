@@ -84,7 +84,7 @@ namespace Assets.Script.UI
         {
             Reset();
 
-            if(ScenarioManager.Instance.CurrentScenarioType == Assets.Script.Data.EScenarioType.Tutorial)
+            if(ScenarioManager.Instance.CurrentScenarioType == EScenarioType.TUTORIAL)
             {
                 isTutorial = true;
             }

@@ -88,7 +88,7 @@ namespace Assets.Script.UI
 
                     // Assumes PM_GetLeoLabList has at least one entry. An empty list throws here
                     // before the camera moves.
-                    WorldReactionData leoLabData = WorldManager.Instance.PM_GetLeoLabList()[0];
+                    int leoLabData = WorldManager.Instance.PM_GetLeoLabList()[0];
                     SourceNode go = WorldManager.Instance.GetSourceNode(leoLabData);
                     // Aims 13 units above the node at the closest zoom (MinSize). The same offset
                     // is used for every focus on a Leo node below.

@@ -40,7 +40,7 @@ namespace Assets.Script.UI
         /// </summary>
         protected override void RealizeTutorialType()
         {
-            if (tutorialType != TutorialType.NULL)
+            if (tutorialType != TutorialType.NONE)
             {
                 Panel_NewsSmall newsPanel = UIManager.Instance.GetPanel(UIPanelType.InGame_NewsSmall) as Panel_NewsSmall;
                 if (newsPanel != null && newsPanel.gameObject.activeSelf)

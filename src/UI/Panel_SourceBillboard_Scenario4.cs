@@ -87,7 +87,7 @@ namespace Assets.Script.UI
 					tempRequirementIcon.gameObject.name = "Requirement_" + tempRequirementIcon.regionId + "_Icon";
 					_requirementIconDic.Add(regionObj.regionId, tempRequirementIcon);
 
-					foreach (Data.SourceNode sourceObj in regionObj.sourceNodeDictionary.Values)
+					foreach (SourceNode sourceObj in regionObj.sourceNodeDictionary.Values)
 					{
 						SourceIcon tempSourceIcon = Instantiate(SourceIconPrefab);
 						tempSourceIcon.transform.SetParent(SourceContainer.transform);

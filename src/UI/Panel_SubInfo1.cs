@@ -590,7 +590,7 @@ namespace Assets.Script.UI
 				}
 			}
 			string ans = string.Empty;
-			if (nameType == ENamePosition.None) {
+			if (nameType == ENamePosition.NONE) {
 				key1 = string.Empty;
 				key2 = string.Empty;
 			}

@@ -8,6 +8,9 @@ namespace UnityEngine
     /// <summary>A shader, known only by name.</summary>
     public class Shader : Object
     {
+        /// <summary>The highest shader level of detail that renders.</summary>
+        public static int globalMaximumLOD = int.MaxValue;
+
         /// <summary>A shader carrying the given name.</summary>
         public static Shader Find(string name)
         {

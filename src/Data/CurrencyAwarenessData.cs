@@ -1,0 +1,73 @@
+using UnityEngine;
+
+namespace Assets.Script.Data
+{
+    /// <summary>
+    /// The income and awareness that a learnt ability pays its region, spread over periods: each
+    /// period pays up to the per-turn amount until the total is paid.
+    /// </summary>
+    public class CurrencyAwarenessData
+    {
+        /// <summary>
+        /// The ability that pays.
+        /// </summary>
+        public int id;
+
+        private float _profitOneTurn;
+        private float _profitLeft;
+        private float _awarenessOneTurn;
+        private float _awarenessLeft;
+
+        public CurrencyAwarenessData(int id, float profitOneTurn, float profitTotal, float awarenessOneTurn, float awarenessTotal)
+        {
+            this.id = id;
+            _profitOneTurn = profitOneTurn;
+            _profitLeft = profitTotal;
+            _awarenessOneTurn = awarenessOneTurn;
+            _awarenessLeft = awarenessTotal;
+        }
+
+        /// <summary>
+        /// This period's profit, taken from what is left to pay.
+        /// </summary>
+        public float UpdateProfit()
+        {
+            return _TakeStep(_profitOneTurn, ref _profitLeft);
+        }
+
+        /// <summary>
+        /// This period's awareness, taken from what is left to pay.
+        /// </summary>
+        public float UpdateAwareness()
+        {
+            return _TakeStep(_awarenessOneTurn, ref _awarenessLeft);
+        }
+
+        /// <summary>
+        /// True once both totals are paid.
+        /// </summary>
+        public bool IsFinishedChange()
+        {
+            return _profitLeft == 0f && _awarenessLeft == 0f;
+        }
+
+        /// <summary>
+        /// The per-turn amount, or all that is left when that is smaller or no per-turn amount
+        /// is set.
+        /// </summary>
+        private static float _TakeStep(float oneTurn, ref float left)
+        {
+            float step = Mathf.Abs(oneTurn);
+            if (step == 0f || Mathf.Abs(left) <= step)
+            {
+                step = left;
+            }
+            else if (left < 0f)
+            {
+                step = -step;
+            }
+            left -= step;
+            return step;
+        }
+    }
+}
