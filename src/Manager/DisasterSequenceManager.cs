@@ -9,7 +9,6 @@ using Assets.Script.Plugin.Models;
 using Assets.Script.Plugin.StaticSync;
 using Assets.Script.SaveLoad;
 using UnityEngine;
-using Logger = Assets.Script.Utilities.Logger;
 
 namespace Assets.Script.Manager
 {
