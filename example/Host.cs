@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
 using UnityEngine;
+using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Assets.Script.Manager.General;
 
@@ -19,10 +20,14 @@ namespace Example
         public static void Main(string[] args)
         {
             Engine.LogHandler = line => Console.WriteLine("  log: " + line);
+            // The store's catalogue; a purchase still answers unpaid.
+            StoreStandIn.Prices["redplanet_pack_10"] = "$0.99";
+            StoreStandIn.Prices["redplanet_pack_30"] = "$2.99";
+            StoreStandIn.Prices["redplanet_pack_80"] = "$6.99";
             new GameObject("ApplicationMgr").AddComponent<ApplicationMgr>();
             Engine.RunFrames(1, FRAME);
             Show();
-            Console.WriteLine("commands: show | click <button> | wait <seconds> | quit");
+            Console.WriteLine("commands: show | click <button> | wait <seconds> | back | pause | resume | quit");
             string line;
             while ((line = Console.ReadLine()) != null)
             {
@@ -48,6 +53,16 @@ namespace Example
                         float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds);
                         Engine.RunFrames(Math.Max(1, (int)(seconds / FRAME)), FRAME);
                         Show();
+                        break;
+                    case "back":
+                        Input.pressedKey = KeyCode.Escape;
+                        Engine.RunFrames(2, FRAME);
+                        Show();
+                        break;
+                    case "pause":
+                    case "resume":
+                        Engine.Pause(words[0] == "pause");
+                        Engine.RunFrames(1, FRAME);
                         break;
                     case "quit":
                         Engine.Quit();

@@ -9,14 +9,15 @@ namespace Assets.Script.UI
 {
     /// <summary>
     /// Difficulty popup opened by the scenario select for the chosen scenario: a difficulty
-    /// button sets the difficulty and starts the new game; Back returns to the scenario select.
+    /// button sets the difficulty and opens the disaster-power loadout, whose Play button enters
+    /// the game through EnterGame; Back returns to the scenario select.
     /// </summary>
     public class Panel_DifficultySelect : UIPanelBase
     {
         public Text titleText;
 
         /// <summary>
-        /// Click lock: set once a game is being entered.
+        /// Click lock: set once a difficulty is picked, cleared when the loadout comes back here.
         /// </summary>
         public bool isForbitClick { get; set; }
 
@@ -52,7 +53,8 @@ namespace Assets.Script.UI
             SoundManager.PlaySFX("ui_general_click");
             isForbitClick = true;
             ScenarioManager.Instance.Difficulty = (GameDifficulty)difficulty;
-            EnterGame();
+            UIGeneralManager.Instance.ShowPanel(GetPanelType(), false);
+            UIGeneralManager.Instance.ShowPanel(UIPanelType.DisasterPowerSelect);
         }
 
         public void OnClickBack()
@@ -64,24 +66,17 @@ namespace Assets.Script.UI
 
         /// <summary>
         /// Starts a new game of the chosen scenario and difficulty through the start menu's fade
-        /// out; this popup is hidden once the screen is covered.
+        /// out (called by the loadout's Play button).
         /// </summary>
         public void EnterGame()
         {
             Panel_StartMenu startMenu = UIGeneralManager.Instance.GetPanel(UIPanelType.Start_Menu) as Panel_StartMenu;
             startMenu.StartGameFadeOut();
-            SceneManager.Instance.OnEndFadeOut += _OnEndFadeOut;
 
             Dictionary<EDataTrackType, object> eventData = new Dictionary<EDataTrackType, object>();
             eventData.Add(EDataTrackType.scenarioId, ScenarioManager.Instance.CurrentScenarioType.ToString());
             eventData.Add(EDataTrackType.difficulty, ScenarioManager.Instance.Difficulty.ToString());
             DataTrackManager.Instance.SetEventLog(EDataTrackType.NewGame, eventData);
-        }
-
-        private void _OnEndFadeOut()
-        {
-            SceneManager.Instance.OnEndFadeOut -= _OnEndFadeOut;
-            UIGeneralManager.Instance.ShowPanel(GetPanelType(), false);
         }
     }
 }

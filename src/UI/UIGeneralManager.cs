@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Assets.Script.Localization;
 using Assets.Script.Manager;
 
@@ -33,6 +34,16 @@ namespace Assets.Script.UI
         {
             _instance = this;
             CreateUICamera("GeneralUICamera");
+            UnityEngine.SceneManagement.SceneManager.sceneLoaded += _OnSceneLoaded;
+        }
+
+        /// <summary>
+        /// A new scene starts with no menu open: every shown panel but the loading page that
+        /// covers the load is hidden.
+        /// </summary>
+        private void _OnSceneLoaded(Scene scene, LoadSceneMode mode)
+        {
+            HideAllPanels(UIPanelType.Loading_Page);
         }
 
         protected override void OnPanelObjectCreated(GameObject panelObj)

@@ -135,6 +135,21 @@ namespace Assets.Script.UI
         }
 
         /// <summary>
+        /// Hides every shown panel of this manager but the one of the type kept.
+        /// </summary>
+        protected void HideAllPanels(UIPanelType keep)
+        {
+            foreach (UIPanelType panelType in new List<UIPanelType>(_panels.Keys))
+            {
+                UIPanelBase panel;
+                if (panelType != keep && _panels.TryGetValue(panelType, out panel) && panel != null && panel.gameObject.activeSelf)
+                {
+                    ShowPanel(panelType, false);
+                }
+            }
+        }
+
+        /// <summary>
         /// True while a shown panel of this manager stops game time.
         /// </summary>
         internal bool IsStoppingTime()

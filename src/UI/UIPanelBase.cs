@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
 using UnityEngine;
@@ -14,6 +15,14 @@ namespace Assets.Script.UI
     public class UIPanelBase : MonoBehaviour
     {
         private UIPanelType _panelType;
+
+        /// <summary>
+        /// The onClick bindings of buttons whose object name is not their handler's, as the
+        /// inspector holds them: "Path/Below/Panel=Name", Name read as a button name is ("Ok"
+        /// calls OnClickOk(), "Tab_2" OnClickTab(2), an empty Name OnClick()).
+        /// </summary>
+        [SerializeField]
+        private List<string> _buttonHandlers;
 
         /// <summary>
         /// The type the panel was created for by its manager.
@@ -85,37 +94,70 @@ namespace Assets.Script.UI
         /// Stands for the onClick bindings a scene holds: each Button below the panel calls the
         /// panel's public handler named after the button object. "Start" calls OnClickStart();
         /// "Scenario_2" calls OnClickScenario(2), the part after the last '_' read as the
-        /// handler's one parameter (a number, true/false, an enum name or text). Buttons without
-        /// such a handler are left alone.
+        /// handler's one parameter (a number, true/false, an enum name or text). A button the
+        /// panel has no handler for calls the one of the nearest component above it that has one
+        /// (a page of the panel); buttons listed in _buttonHandlers call the handler named there;
+        /// the others are left alone.
         /// </summary>
         private void BindButtons()
         {
             foreach (Button button in GetComponentsInChildren<Button>(true))
             {
-                string buttonName = button.gameObject.name;
-                object[] args = null;
-                MethodInfo handler = GetType().GetMethod("OnClick" + buttonName, Type.EmptyTypes);
-                int split = buttonName.LastIndexOf('_');
-                if (handler == null && split > 0)
+                BindButton(button, button.gameObject.name);
+            }
+            if (_buttonHandlers != null)
+            {
+                foreach (string binding in _buttonHandlers)
                 {
-                    string raw = buttonName.Substring(split + 1);
-                    foreach (MethodInfo method in GetType().GetMethods())
-                    {
-                        ParameterInfo[] parameters = method.GetParameters();
-                        if (method.Name == "OnClick" + buttonName.Substring(0, split) && parameters.Length == 1)
-                        {
-                            Type type = parameters[0].ParameterType;
-                            handler = method;
-                            args = new object[] { type.IsEnum ? Enum.Parse(type, raw) : Convert.ChangeType(raw, type, CultureInfo.InvariantCulture) };
-                            break;
-                        }
-                    }
-                }
-                if (handler != null)
-                {
-                    button.onClick.AddListener(() => handler.Invoke(this, BindingFlags.DoNotWrapExceptions, null, args, null));
+                    int split = binding.IndexOf('=');
+                    BindButton(transform.Find(binding.Substring(0, split)).GetComponent<Button>(), binding.Substring(split + 1));
                 }
             }
+        }
+
+        private void BindButton(Button button, string buttonName)
+        {
+            if (BindHandler(this, button, buttonName))
+            {
+                return;
+            }
+            for (Transform t = button.transform; t != null && t != transform; t = t.parent)
+            {
+                foreach (MonoBehaviour target in t.gameObject.GetComponents<MonoBehaviour>())
+                {
+                    if (BindHandler(target, button, buttonName))
+                    {
+                        return;
+                    }
+                }
+            }
+        }
+
+        private static bool BindHandler(MonoBehaviour target, Button button, string buttonName)
+        {
+            object[] args = null;
+            MethodInfo handler = target.GetType().GetMethod("OnClick" + buttonName, Type.EmptyTypes);
+            int split = buttonName.LastIndexOf('_');
+            if (handler == null && split > 0)
+            {
+                string raw = buttonName.Substring(split + 1);
+                foreach (MethodInfo method in target.GetType().GetMethods())
+                {
+                    ParameterInfo[] parameters = method.GetParameters();
+                    if (method.Name == "OnClick" + buttonName.Substring(0, split) && parameters.Length == 1)
+                    {
+                        Type type = parameters[0].ParameterType;
+                        handler = method;
+                        args = new object[] { type.IsEnum ? Enum.Parse(type, raw) : Convert.ChangeType(raw, type, CultureInfo.InvariantCulture) };
+                        break;
+                    }
+                }
+            }
+            if (handler != null)
+            {
+                button.onClick.AddListener(() => handler.Invoke(target, BindingFlags.DoNotWrapExceptions, null, args, null));
+            }
+            return handler != null;
         }
     }
 }

@@ -49,6 +49,7 @@ namespace UnityEngine
                 Broadcast("Update", true);
                 ResumeCoroutines(false);
                 Broadcast("LateUpdate", true);
+                Input.pressedKey = KeyCode.None;
                 RunDestroys();
                 ResumeCoroutines(true);
                 _behaviours.RemoveAll(b => b._destroyed);
@@ -70,6 +71,7 @@ namespace UnityEngine
             Application.systemLanguage = SystemLanguage.English;
             Input.mousePosition = Vector3.zero;
             Input.touches = new Touch[0];
+            Input.pressedKey = KeyCode.None;
             QuitRequested = false;
             LastOpenedUrl = null;
         }

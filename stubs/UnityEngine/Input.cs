@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Input, Screen, KeyCode, TouchPhase and Touch (Unity engine): the pointer
-// and touches are whatever the host sets; there is no keyboard.
+// and touches are whatever the host sets; a key is down for the one frame after the host presses it.
 namespace UnityEngine
 {
     /// <summary>Pointer and touch state, set by the host.</summary>
@@ -12,8 +12,10 @@ namespace UnityEngine
 
         public static Touch GetTouch(int index) { return touches[index]; }
 
-        /// <summary>Always false: no key is ever pressed.</summary>
-        public static bool GetKeyDown(KeyCode key) { return false; }
+        /// <summary>The key the host pressed for the coming frame, KeyCode.None when none.</summary>
+        public static KeyCode pressedKey;
+
+        public static bool GetKeyDown(KeyCode key) { return key != KeyCode.None && key == pressedKey; }
     }
 
     /// <summary>One finger on the screen.</summary>
@@ -35,7 +37,8 @@ namespace UnityEngine
     public enum KeyCode
     {
         None = 0,
-        Tab = 9
+        Tab = 9,
+        Escape = 27
     }
 
     /// <summary>The screen size in pixels (settable by the host).</summary>

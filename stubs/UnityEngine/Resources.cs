@@ -22,7 +22,7 @@
 // numbers for their float constructor; @a/b is the object at that path below the root (a lone @ is
 // the root) given as the member's type: the GameObject, its Transform or its component of that type;
 // res:Some/Path is another Resources asset of the member's type (for a component type: that
-// component on the prefab's root).
+// component on the prefab's root); a [Serializable] class as "field = value; field = value".
 // Example (Resources/UI/Panel_Demo.prefab):
 //   Panel_Demo | tag=UI
 //     + UnityEngine.RectTransform
@@ -217,6 +217,16 @@ namespace UnityEngine
                 Object asset = Load(path, prefab ? typeof(GameObject) : type);
                 if (asset == null) throw new InvalidDataException("no asset " + raw);
                 return prefab ? Pick((GameObject)asset, type, raw) : asset;
+            }
+            if (!type.IsValueType && type.IsDefined(typeof(SerializableAttribute), false) && !(type.Namespace ?? "").StartsWith("System"))
+            {
+                object item = Activator.CreateInstance(type, true);
+                foreach (string pair in raw.Split(';'))
+                {
+                    int eq = pair.IndexOf('=');
+                    Set(item, new[] { pair.Substring(0, eq).Trim() }, 0, false, pair.Substring(eq + 1).Trim(), root);
+                }
+                return item;
             }
             if (type == typeof(string)) return raw.Length > 1 && raw[0] == '"' && raw[raw.Length - 1] == '"' ? Regex.Unescape(raw.Substring(1, raw.Length - 2)) : raw;
             if (type.IsEnum) return Enum.Parse(type, raw, true);

@@ -4,6 +4,8 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Assets.ServiceSocial;
 using Assets.Script.Localization;
+using Assets.Script.Plugin.GameCenter;
+using Assets.Script.Plugin.Utilities;
 using Assets.Script.UI;
 using Assets.Script.Utilities;
 
@@ -54,6 +56,7 @@ namespace Assets.Script.Manager.General
             gameObject.AddComponent<SoundManager>();
             gameObject.AddComponent<SocialManager>();
             gameObject.AddComponent<LocalNotificationController>();
+            gameObject.AddComponent<GameCenterManager>();
             SimpleObjectPool pool = gameObject.AddComponent<SimpleObjectPool>();
             pool.poolList = _PoolList();
 
@@ -71,9 +74,21 @@ namespace Assets.Script.Manager.General
             pool.Initialize();
             SceneManager.Instance.Initialize();
             SocialManager.Instance.Initialize();
+            GameCenterManager.Instance.Initialize();
 
             UnityEngine.SceneManagement.SceneManager.sceneLoaded += _OnSceneLoaded;
-            SceneManager.Instance.LoadScene(ESceneType.TITLE_SCREEN);
+            Singleton<DynamicUpdater>.Instance.CheckUpdate(() => SceneManager.Instance.LoadScene(ESceneType.TITLE_SCREEN));
+        }
+
+        /// <summary>
+        /// The device's back key asks before quitting.
+        /// </summary>
+        private void Update()
+        {
+            if (Input.GetKeyDown(KeyCode.Escape))
+            {
+                UIGeneralManager.Instance.ShowPanel(UIPanelType.AskQuit);
+            }
         }
 
         /// <summary>

@@ -116,6 +116,7 @@ namespace Assets.Script.Manager.General
         public void OnPurchaseFailed(Product product, PurchaseFailureReason reason)
         {
             string productId = product != null ? product.definition.id : null;
+            Debug.Log("IAP purchase failed: " + productId + " " + reason);
             _answers.Enqueue(() => _AnswerBuy(productId, reason.ToString(), null));
         }
         #endregion
