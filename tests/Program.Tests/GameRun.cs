@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using UnityEngine;
+using UnityEngine.UI;
 using Assets.Script.Manager.General;
 using Xunit;
 
@@ -27,6 +28,29 @@ namespace Program.Tests
             Engine.Reset();
             new GameObject("ApplicationMgr").AddComponent<ApplicationMgr>();
             Engine.RunFrames(frames);
+        }
+
+        /// <summary>
+        /// Clicks, as a player does, the shown and interactable button whose path from its panel
+        /// (e.g. "Panel_StartMenu/Menu/Start") ends with path, then runs a few frames.
+        /// </summary>
+        public static void Click(string path)
+        {
+            foreach (Button button in UnityEngine.Object.FindObjectsOfType<Button>())
+            {
+                string full = button.name;
+                for (Transform t = button.transform.parent; t != null; t = t.parent)
+                {
+                    full = t.name + "/" + full;
+                }
+                if (button.gameObject.activeInHierarchy && button.interactable && (full == path || full.EndsWith("/" + path)))
+                {
+                    button.onClick.Invoke();
+                    Engine.RunFrames(3);
+                    return;
+                }
+            }
+            Assert.Fail("no shown button " + path);
         }
     }
 }
