@@ -3,8 +3,12 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
+using Assets.Script.Cameras;
+using Assets.Script.Data;
+using Assets.Script.Manager;
 using Assets.Script.Manager.General;
 
 namespace Example
@@ -27,7 +31,7 @@ namespace Example
             new GameObject("ApplicationMgr").AddComponent<ApplicationMgr>();
             Engine.RunFrames(1, FRAME);
             Show();
-            Console.WriteLine("commands: show | click <button> | wait <seconds> | back | pause | resume | quit");
+            Console.WriteLine("commands: show | click <button> | wait <seconds> | earth <region> | back | pause | resume | quit");
             string line;
             while ((line = Console.ReadLine()) != null)
             {
@@ -52,6 +56,13 @@ namespace Example
                         float seconds;
                         float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds);
                         Engine.RunFrames(Math.Max(1, (int)(seconds / FRAME)), FRAME);
+                        Show();
+                        break;
+                    case "earth":
+                        int regionId;
+                        int.TryParse(arg, out regionId);
+                        ClickEarth(regionId);
+                        Engine.RunFrames(2, FRAME);
                         Show();
                         break;
                     case "back":
@@ -89,6 +100,46 @@ namespace Example
                 }
             }
             Console.WriteLine("no button " + name);
+        }
+
+        /// <summary>
+        /// Touches the globe on the region's land block that faces the camera most, turning the
+        /// globe first when that block is on the far side, as a player drags it into view.
+        /// </summary>
+        public static void ClickEarth(int regionId)
+        {
+            WorldManager world = WorldManager.Instance;
+            Region region;
+            if (world == null || !world.GetRegionDictionary().TryGetValue(regionId, out region))
+            {
+                Console.WriteLine("no region " + regionId);
+                return;
+            }
+            Camera camera = CameraControl.Instance.targetCamera;
+            Vector3 center = world.m_planetEarth.position;
+            GameObject block = null;
+            foreach (GameObject candidate in region.regionMeshList)
+            {
+                if (block == null || Vector3.Angle(candidate.transform.position - center, camera.transform.position - center) < Vector3.Angle(block.transform.position - center, camera.transform.position - center))
+                {
+                    block = candidate;
+                }
+            }
+            if (Vector3.Angle(block.transform.position - center, camera.transform.position - center) > 60f
+                && CameraControl.Instance.SetCameraLookEarthPosition(block.transform.position, camera.fieldOfView))
+            {
+                Engine.RunFrames((int)(CameraControl.Instance.moveTime / FRAME) + 2, FRAME);
+            }
+            Input.mousePosition = camera.WorldToScreenPoint(block.transform.position);
+            RaycastHit hit;
+            Physics.Raycast(camera.ScreenPointToRay(Input.mousePosition), out hit, Mathf.Infinity, 1 << LayerMask.NameToLayer("MapRegion"));
+            PointerEventData data = new PointerEventData(EventSystem.current);
+            data.position = Input.mousePosition;
+            data.pointerPressRaycast = new RaycastResult { gameObject = hit.collider.gameObject };
+            Earth earth = world.m_planetEarth.GetComponent<Earth>();
+            earth.OnPointerDown(data);
+            earth.OnPointerUp(data);
+            earth.OnPointerClick(data);
         }
 
         /// <summary>
