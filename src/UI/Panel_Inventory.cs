@@ -45,18 +45,7 @@ namespace Assets.Script.UI
 
         public override void OnShowPanel()
         {
-            switch (GetTimeType())
-            {
-                case UITimeType.StopGame:
-                    TimeManager.Instance.SetGameState(TimeManager.EGameState.GAME_PAUSE);
-                    break;
-                case UITimeType.StartGame:
-                    TimeManager.Instance.SetGameState(TimeManager.EGameState.GAME_START);
-                    break;
-                case UITimeType.EndGame:
-                    TimeManager.Instance.SetGameState(TimeManager.EGameState.GAME_END);
-                    break;
-            }
+            ApplyTimeType(true);
             fuelText.text = _ResourceText(ELogicResType.eStart);
             foodText.text = _ResourceText(ELogicResType.Health);
             waterText.text = _ResourceText(ELogicResType.Jeep);
@@ -91,12 +80,7 @@ namespace Assets.Script.UI
 
         public override void OnHidePanel()
         {
-            // Play resumes only if nothing else stops time and the game has not ended meanwhile.
-            if (GetTimeType() == UITimeType.StopGame && TimeManager.Instance.GetGameState() != TimeManager.EGameState.GAME_END
-                && !UIManager.Instance.NeedStopTime())
-            {
-                TimeManager.Instance.SetGameState(TimeManager.EGameState.GAME_ON);
-            }
+            ApplyTimeType(false);
         }
 
         /// <summary>

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
 using UnityEngine;
+using Assets.Script.Manager;
 using UnityEngine.UI;
 
 namespace Assets.Script.UI
@@ -68,6 +69,35 @@ namespace Assets.Script.UI
         /// </summary>
         public virtual void OnDestroyPanel()
         {
+        }
+
+        /// <summary>
+        /// Applies the panel's time type to the game clock as it shows; as it hides, a panel that
+        /// stopped the game lets it run again unless another shown panel stops it or it has ended.
+        /// </summary>
+        protected void ApplyTimeType(bool shown)
+        {
+            UITimeType timeType = GetTimeType();
+            if (!shown)
+            {
+                if (timeType == UITimeType.StopGame && TimeManager.Instance.GetGameState() != TimeManager.EGameState.GAME_END
+                    && !UIManager.Instance.NeedStopTime())
+                {
+                    TimeManager.Instance.SetGameState(TimeManager.EGameState.GAME_ON);
+                }
+            }
+            else if (timeType == UITimeType.StopGame)
+            {
+                TimeManager.Instance.SetGameState(TimeManager.EGameState.GAME_PAUSE);
+            }
+            else if (timeType == UITimeType.StartGame)
+            {
+                TimeManager.Instance.SetGameState(TimeManager.EGameState.GAME_START);
+            }
+            else if (timeType == UITimeType.EndGame)
+            {
+                TimeManager.Instance.SetGameState(TimeManager.EGameState.GAME_END);
+            }
         }
 
         /// <summary>
