@@ -15,8 +15,14 @@ namespace Assets.Script.UI
         public int imgIndex { get; set; }
         public int hostExpression { get; set; }
         public int panelStyle { get; set; }
-        public bool mustHave { get; set; }
         public SequencePriorityType priorityType { get; set; }
+        /// <summary>
+        /// A MUST_SHOW item is shown by the priority pass and chains after the open popup.
+        /// </summary>
+        public bool mustHave
+        {
+            get { return priorityType == SequencePriorityType.MUST_SHOW; }
+        }
         public TutorialType tutorialType { get; set; }
         /// <summary>
         /// World reaction code(s) the news starts, ';'-separated; "0" for none.

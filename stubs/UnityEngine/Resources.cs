@@ -23,6 +23,12 @@
 // the root) given as the member's type: the GameObject, its Transform or its component of that type;
 // res:Some/Path is another Resources asset of the member's type (for a component type: that
 // component on the prefab's root); a [Serializable] class as "field = value; field = value".
+// A persistent call (what a button does when clicked, as the inspector saves it) is such an item
+// appended to an event's _persistentCalls, e.g. on a Button:
+//   .onClick._persistentCalls += target = @Icon; type = Some.Component; method = OnClickIcon
+// target is the object; type (optional) picks that component of it; method is a public method of it;
+// argument (optional) is the method's one parameter. The event runs it after its runtime listeners;
+// Instantiate keeps it, pointed at the copy's own objects.
 // Example (Resources/UI/Panel_Demo.prefab):
 //   Panel_Demo | tag=UI
 //     + UnityEngine.RectTransform
@@ -38,6 +44,8 @@
 //           .color = 1, 0.5, 0, 1
 //     List | inactive
 //       Row1
+//         + UnityEngine.UI.Button
+//           .onClick._persistentCalls += target = @; type = Assets.Script.UI.Panel_Demo; method = OnClickRow; argument = 1
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -253,7 +261,7 @@ namespace UnityEngine
         }
 
         /// <summary>The type with this full name in a loaded assembly or one they reference.</summary>
-        private static Type FindType(string fullName)
+        internal static Type FindType(string fullName)
         {
             foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
             {

@@ -31,6 +31,23 @@ namespace Program.Tests
         }
 
         /// <summary>
+        /// Enters scenario 1 on easy with a profile past the tutorial, through scenario select as
+        /// a player does, and waits for the loading page to go. Random draws are seeded so a run
+        /// repeats.
+        /// </summary>
+        public static void EnterScenario(string dataFolder)
+        {
+            Start(dataFolder, 120);
+            UnityEngine.Random.InitState(1);
+            ScenarioManager.Instance.IsTutorialFinished = true;
+            Click("Menu/Start");
+            Click("Scenarios/Scenario_1");
+            Click("Difficulty_1");
+            Click("PlayButton");
+            Engine.RunFrames(60);
+        }
+
+        /// <summary>
         /// Clicks, as a player does, the shown and interactable button whose path from its panel
         /// (e.g. "Panel_StartMenu/Menu/Start") ends with path, then runs a few frames.
         /// </summary>

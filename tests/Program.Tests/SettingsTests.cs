@@ -151,8 +151,9 @@ namespace Program.Tests
             GameRun.Click("Panel_AskQuit/Confirm");
             Assert.True(Engine.QuitRequested);
 
-            // Ten seconds at 10 frames a second in high quality.
-            for (int i = 0; i < 100; i++)
+            // Twenty seconds at 10 frames a second in high quality: a whole ten-second window is
+            // slow, whatever frames an earlier run of the process left in the current window.
+            for (int i = 0; i < 200; i++)
             {
                 Singleton<FPSChecker>.Instance.OnUpdate(0.1f);
             }
