@@ -159,7 +159,7 @@ namespace Example
             {
                 if (button.gameObject.activeInHierarchy)
                 {
-                    Line(screens, button.transform).Append("    [" + Path(button.transform) + "]" + (button.interactable ? string.Empty : " (off)") + "\n");
+                    Line(screens, button.transform).Append("    [" + Path(button.transform).Substring(Path(button.transform).IndexOf('/') + 1) + "]" + (button.interactable ? string.Empty : " (off)") + "\n");
                 }
             }
             Console.WriteLine("screen:" + (screens.Count == 0 ? " (no panel shown)" : string.Empty));
@@ -186,7 +186,7 @@ namespace Example
         private static string Path(Transform t)
         {
             string path = t.name;
-            while (t.parent != null && t.parent.parent != null)
+            while (t.parent != null)
             {
                 t = t.parent;
                 path = t.name + "/" + path;
