@@ -1,18 +1,16 @@
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
-using UnityEngine;
 
 /// <summary>
 /// Reads a CSV text whose first line names the columns. Cells are read by column name and body
 /// line (0 is the first line under the header). Quoted cells may hold commas, line breaks and
 /// doubled quotes. An empty cell, or a column the table lacks, reads as 0, "" or false.
-/// A cell holding a list separates its entries with '|'; a Vector3 entry is "x;y;z".
+/// A cell holding a list separates its entries with '|'.
 /// </summary>
 public class CsvReaderAdapter
 {
     private const char ListSeparator = '|';
-    private const char VectorSeparator = ';';
 
     private readonly Dictionary<string, int> _columns = new Dictionary<string, int>();
     private readonly List<List<string>> _body = new List<List<string>>();

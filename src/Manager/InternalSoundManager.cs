@@ -22,14 +22,6 @@ namespace Assets.Script.Manager
             get { return _instance; }
         }
 
-        /// <summary>
-        /// Ids of the ability groups whose layer plays.
-        /// </summary>
-        public HashSet<int> SoundingGroups
-        {
-            get { return _soundingGroups; }
-        }
-
         private void Awake()
         {
             _instance = this;

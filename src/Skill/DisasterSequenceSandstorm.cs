@@ -1,5 +1,3 @@
-using Assets.Script.Manager;
-
 namespace Assets.Script.Skill
 {
     #region Sandstorm Class

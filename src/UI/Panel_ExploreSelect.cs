@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Assets.Script.Manager;
 
 namespace Assets.Script.UI
 {

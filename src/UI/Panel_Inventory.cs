@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Assets.Script.Localization;
-using Assets.Script.Manager;
 using Assets.Script.Plugin.Models;
 using Assets.Script.Plugin.StaticSync;
 using Assets.Script.Plugin.Utilities;

@@ -9,7 +9,7 @@ namespace Facebook.Unity
 {
     public delegate void FacebookDelegate<T>(T result) where T : IResult;
 
-    public enum HttpMethod { GET, POST }
+    public enum HttpMethod { POST = 1 }
 
     /// <summary>The answer to an SDK call.</summary>
     public interface IResult

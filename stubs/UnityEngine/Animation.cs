@@ -1,23 +1,18 @@
-// Stand-in for UnityEngine.Animation, AnimationState, AnimationClip, Animator, AnimatorStateInfo,
-// RuntimeAnimatorController and TrackedReference (Unity engine). Nothing moves: each keeps what is
+// Stand-in for UnityEngine.Animation, AnimationState, AnimationClip, Animator, AnimatorStateInfo
+// and RuntimeAnimatorController (Unity engine). Nothing moves: each keeps what is
 // played or set on it and reports it back.
 using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    /// <summary>Base of engine-owned handles such as AnimationState.</summary>
-    public class TrackedReference
-    {
-    }
-
     /// <summary>An animation clip, known by name.</summary>
     public class AnimationClip : Object
     {
     }
 
     /// <summary>The playback state of one clip of an Animation.</summary>
-    public class AnimationState : TrackedReference
+    public class AnimationState
     {
         private float _speed = 1f;
 
@@ -30,7 +25,7 @@ namespace UnityEngine
 
     /// <summary>
     /// Plays clips by name. A state exists for each clip name used; Play makes a clip the playing one
-    /// and isPlaying stays true until Stop.
+    /// and isPlaying true from then on.
     /// </summary>
     public class Animation : Behaviour, IEnumerable
     {
@@ -67,13 +62,6 @@ namespace UnityEngine
             if (!isPlaying)
                 Play(animation);
             return State(animation);
-        }
-
-        public void Stop()
-        {
-            foreach (AnimationState state in _states)
-                state.enabled = false;
-            isPlaying = false;
         }
 
         public IEnumerator GetEnumerator()

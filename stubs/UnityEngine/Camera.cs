@@ -13,7 +13,6 @@ namespace UnityEngine
 
         /// <summary>The vertical field of view in degrees.</summary>
         public float fieldOfView { get { return _fieldOfView; } set { _fieldOfView = value; } }
-        public float nearClipPlane { get { return _nearClipPlane; } set { _nearClipPlane = value; } }
         /// <summary>The layers drawn, as a bit mask (kept only).</summary>
         public int cullingMask { get { return _cullingMask; } set { _cullingMask = value; } }
 
@@ -55,12 +54,6 @@ namespace UnityEngine
         {
             Vector3 v = WorldToViewportPoint(position);
             return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
-        }
-
-        /// <summary>The world point at screen x, y and distance z in front of the camera.</summary>
-        public Vector3 ScreenToWorldPoint(Vector3 position)
-        {
-            return ViewportToWorld(ScreenToViewport(position), position.z);
         }
 
         public Ray ViewportPointToRay(Vector3 position)

@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Component (Unity engine): something attached to a GameObject, with the
 // component lookups (GetComponent, GetComponentInChildren, ...) the game calls.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -13,17 +12,7 @@ namespace UnityEngine
         public GameObject gameObject { get { return _gameObject; } }
         public Transform transform { get { return _gameObject._transform; } }
 
-        public string tag
-        {
-            get { return _gameObject.tag; }
-            set { _gameObject.tag = value; }
-        }
-
-        public bool CompareTag(string tag) { return _gameObject.tag == tag; }
-
         public T GetComponent<T>() { return Pick<T>(_gameObject); }
-
-        public Component GetComponent(Type type) { return _gameObject.GetComponent(type); }
 
         /// <summary>The first T on this object or below it (active objects only unless includeInactive).</summary>
         public T GetComponentInChildren<T>(bool includeInactive = false)
@@ -45,17 +34,6 @@ namespace UnityEngine
             if (!includeInactive && !t._gameObject.activeInHierarchy) return;
             foreach (Component c in t._gameObject._components) if (c is T) found.Add((T)(object)c);
             foreach (Transform child in t._children) Collect(child, includeInactive, found);
-        }
-
-        /// <summary>The first T on this object or one of its parents.</summary>
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = transform; (object)t != null; t = t._parent)
-            {
-                T c = Pick<T>(t._gameObject);
-                if (c != null) return c;
-            }
-            return default(T);
         }
 
         internal static T Pick<T>(GameObject go)

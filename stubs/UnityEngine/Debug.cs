@@ -8,7 +8,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Write("", message); }
-        public static void LogFormat(string format, params object[] args) { Write("", string.Format(format, args)); }
         public static void LogWarning(object message) { Write("[warn] ", message); }
         public static void LogWarningFormat(string format, params object[] args) { Write("[warn] ", string.Format(format, args)); }
         public static void LogError(object message) { Write("[error] ", message); }

@@ -157,12 +157,6 @@ namespace UnityEngine
             return _live.FindAll(go => !go._destroyed && go.activeInHierarchy && go.tag == tag).ToArray();
         }
 
-        public static GameObject FindWithTag(string tag)
-        {
-            GameObject[] all = FindGameObjectsWithTag(tag);
-            return all.Length > 0 ? all[0] : null;
-        }
-
         /// <summary>Destroys this object, its children and their components, with OnDisable/OnDestroy.</summary>
         internal void DestroyTree()
         {

@@ -100,11 +100,6 @@ namespace UnityEngine
             return (T)Cloner.Clone(original, null, true, position, rotation);
         }
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Cloner.Clone(original, parent, true, position, rotation);
-        }
-
         /// <summary>A shallow copy with a fresh instance id, for assets.</summary>
         internal Object CloneAsset()
         {

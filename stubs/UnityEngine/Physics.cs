@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Physics, Ray, RaycastHit, LayerMask and the collider components (Unity
-// engine): rays are tested against the sphere and box colliders on live, active objects.
+// engine): rays are tested against the sphere colliders on live, active objects.
 using System;
 using System.Collections.Generic;
 
@@ -63,11 +63,6 @@ namespace UnityEngine
         public static bool Raycast(Ray ray, out RaycastHit hitInfo)
         {
             return Raycast(ray, out hitInfo, Mathf.Infinity, DefaultRaycastLayers);
-        }
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
-        {
-            return Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers);
         }
 
         /// <summary>
@@ -134,58 +129,6 @@ namespace UnityEngine
             distance = -b - (float)Math.Sqrt(disc);
             normal = (ray.GetPoint(distance) - c).normalized;
             return true;
-        }
-    }
-
-    /// <summary>A box of size around center, in the object's local space (rotated and scaled with it).</summary>
-    public class BoxCollider : Collider
-    {
-        private Vector3 _size = Vector3.one;
-
-        public Vector3 center { get; set; }
-        public Vector3 size { get { return _size; } set { _size = value; } }
-
-        internal override bool IntersectRay(Ray ray, out float distance, out Vector3 normal)
-        {
-            distance = 0f;
-            normal = Vector3.zero;
-            // The ray goes into the box's local space, where the box is axis-aligned; the ray
-            // parameter stays the world distance because the direction is not renormalised.
-            Quaternion inverse = Quaternion.Inverse(transform.rotation);
-            Vector3 scale = transform.lossyScale;
-            Vector3 o = Divide(inverse * (ray.origin - transform.position), scale) - center;
-            Vector3 d = Divide(inverse * ray.direction, scale);
-            Vector3 half = _size * 0.5f;
-            float enter = float.NegativeInfinity, exit = float.PositiveInfinity;
-            int axis = -1;
-            for (int i = 0; i < 3; i++)
-            {
-                float oi = i == 0 ? o.x : i == 1 ? o.y : o.z;
-                float di = i == 0 ? d.x : i == 1 ? d.y : d.z;
-                float hi = i == 0 ? half.x : i == 1 ? half.y : half.z;
-                if (Math.Abs(di) < 1e-12f)
-                {
-                    if (oi < -hi || oi > hi)
-                        return false;
-                    continue;
-                }
-                float t0 = (-hi - oi) / di, t1 = (hi - oi) / di;
-                if (t0 > t1) { float t = t0; t0 = t1; t1 = t; }
-                if (t0 > enter) { enter = t0; axis = i; }
-                exit = Math.Min(exit, t1);
-            }
-            if (axis < 0 || enter > exit || enter < 0f)
-                return false;
-            float sign = (axis == 0 ? d.x : axis == 1 ? d.y : d.z) > 0f ? -1f : 1f;
-            Vector3 localNormal = axis == 0 ? new Vector3(sign, 0f, 0f) : axis == 1 ? new Vector3(0f, sign, 0f) : new Vector3(0f, 0f, sign);
-            distance = enter;
-            normal = (transform.rotation * Divide(localNormal, scale)).normalized;
-            return true;
-        }
-
-        private static Vector3 Divide(Vector3 v, Vector3 s)
-        {
-            return new Vector3(s.x != 0f ? v.x / s.x : 0f, s.y != 0f ? v.y / s.y : 0f, s.z != 0f ? v.z / s.z : 0f);
         }
     }
 }

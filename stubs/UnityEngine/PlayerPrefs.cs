@@ -7,7 +7,7 @@ using System.Text.RegularExpressions;
 
 namespace UnityEngine
 {
-    /// <summary>Saved key/value settings (int, float or string per key).</summary>
+    /// <summary>Saved key/value settings (int or string per key).</summary>
     public static class PlayerPrefs
     {
         private static Dictionary<string, object> _values;
@@ -27,22 +27,17 @@ namespace UnityEngine
                         string[] p = line.Split('\t');
                         if (p.Length != 3) continue;
                         string v = Regex.Unescape(p[2]);
-                        _values[Regex.Unescape(p[1])] = p[0] == "i" ? int.Parse(v, CultureInfo.InvariantCulture)
-                            : p[0] == "f" ? (object)float.Parse(v, CultureInfo.InvariantCulture) : v;
+                        _values[Regex.Unescape(p[1])] = p[0] == "i" ? (object)int.Parse(v, CultureInfo.InvariantCulture) : v;
                     }
                 return _values;
             }
         }
 
         public static int GetInt(string key, int defaultValue = 0) { object v; return Values.TryGetValue(key, out v) && v is int ? (int)v : defaultValue; }
-        public static float GetFloat(string key, float defaultValue = 0f) { object v; return Values.TryGetValue(key, out v) && v is float ? (float)v : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { object v; return Values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue; }
         public static void SetInt(string key, int value) { Values[key] = value; Save(); }
-        public static void SetFloat(string key, float value) { Values[key] = value; Save(); }
         public static void SetString(string key, string value) { Values[key] = value; Save(); }
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
 
         /// <summary>Writes every setting to the file.</summary>
         public static void Save()
@@ -50,7 +45,7 @@ namespace UnityEngine
             List<string> lines = new List<string>();
             foreach (KeyValuePair<string, object> pair in Values)
             {
-                string type = pair.Value is int ? "i" : pair.Value is float ? "f" : "s";
+                string type = pair.Value is int ? "i" : "s";
                 lines.Add(type + "\t" + Escape(pair.Key) + "\t" + Escape(string.Format(CultureInfo.InvariantCulture, "{0:R}", pair.Value)));
             }
             File.WriteAllLines(FilePath, lines);

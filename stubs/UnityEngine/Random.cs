@@ -13,7 +13,5 @@ namespace UnityEngine
 
         /// <summary>A float in [min, max].</summary>
         public static float Range(float min, float max) { return min + (float)_random.NextDouble() * (max - min); }
-
-        public static float value { get { return (float)_random.NextDouble(); } }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine rendering types (Unity engine): Shader, Material, Texture, Texture2D,
+// Stand-in for UnityEngine rendering types (Unity engine): Shader, Material, Texture2D,
 // TextureFormat, Sprite, Font, Mesh, MeshFilter, Renderer, MeshRenderer, SpriteRenderer and GL.
 // Nothing is drawn: each keeps the values set on it and reports them back.
 using System.Collections.Generic;
@@ -49,8 +49,6 @@ namespace UnityEngine
         public void SetInt(string name, int value) { _properties[name] = value; }
         public void SetColor(string name, Color value) { _properties[name] = value; }
 
-        public float GetFloat(string name) { object v; return _properties.TryGetValue(name, out v) ? System.Convert.ToSingle(v) : 0f; }
-        public int GetInt(string name) { object v; return _properties.TryGetValue(name, out v) ? System.Convert.ToInt32(v) : 0; }
         public Color GetColor(string name) { object v; return _properties.TryGetValue(name, out v) && v is Color ? (Color)v : Color.white; }
 
         /// <summary>Selects a shader pass for immediate drawing; nothing is drawn.</summary>
@@ -63,16 +61,12 @@ namespace UnityEngine
         RGB24 = 3
     }
 
-    /// <summary>An image, known by name and size.</summary>
-    public class Texture : Object
+    /// <summary>An image, known by name and size, that can read the screen; the screen holds no drawn pixels here.</summary>
+    public class Texture2D : Object
     {
         public int width { get; set; }
         public int height { get; set; }
-    }
 
-    /// <summary>A texture that can read the screen; the screen holds no drawn pixels here.</summary>
-    public class Texture2D : Texture
-    {
         public Texture2D() { }
 
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
@@ -162,17 +156,11 @@ namespace UnityEngine
 
         public bool enabled { get { return _enabled; } set { _enabled = value; } }
 
-        /// <summary>The materials as set, shared with other renderers.</summary>
-        public Material[] sharedMaterials
-        {
-            get { return (Material[])_materials.Clone(); }
-            set { _materials = value != null ? (Material[])value.Clone() : new Material[0]; _instancedFor = int.MinValue; }
-        }
-
+        /// <summary>The material as set, shared with other renderers.</summary>
         public Material sharedMaterial
         {
             get { return _materials.Length > 0 ? _materials[0] : null; }
-            set { sharedMaterials = new Material[] { value }; }
+            set { _materials = new Material[] { value }; _instancedFor = int.MinValue; }
         }
 
         /// <summary>This renderer's own copies of its materials.</summary>

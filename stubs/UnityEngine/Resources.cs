@@ -285,8 +285,6 @@ namespace UnityEngine
 
         internal TextAsset(byte[] bytes) { _bytes = bytes; }
 
-        public byte[] bytes { get { return _bytes; } }
-
         public string text { get { return Encoding.UTF8.GetString(_bytes).TrimStart('\uFEFF'); } }
     }
 }

@@ -80,8 +80,6 @@ namespace UnityEngine
             list.Insert(System.Math.Max(0, System.Math.Min(index, list.Count)), this);
         }
 
-        public int GetSiblingIndex() { return (object)_parent == null ? 0 : _parent._children.IndexOf(this); }
-
         public void SetAsFirstSibling() { SetSiblingIndex(0); }
 
         public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
@@ -120,12 +118,6 @@ namespace UnityEngine
         {
             get { return (object)_parent == null ? _localRotation : _parent.rotation * _localRotation; }
             set { _localRotation = (object)_parent == null ? value : Quaternion.Inverse(_parent.rotation) * value; }
-        }
-
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
         }
 
         public Vector3 lossyScale
@@ -167,8 +159,6 @@ namespace UnityEngine
         }
 
         public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
-
-        public void LookAt(Transform target) { LookAt(target.position); }
 
         /// <summary>Turns forward toward the point, keeping up toward world up.</summary>
         public void LookAt(Vector3 worldPosition)

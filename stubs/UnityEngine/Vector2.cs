@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine.Vector2 (Unity engine): a 2-D vector for screen points and UI sizes.
-using System;
 using System.Globalization;
 
 namespace UnityEngine
@@ -15,13 +14,6 @@ namespace UnityEngine
         public static Vector2 zero { get { return new Vector2(0f, 0f); } }
 
         public float sqrMagnitude { get { return x * x + y * y; } }
-        public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
-
-        /// <summary>The unit vector in the same direction, or zero for a (near) zero vector.</summary>
-        public Vector2 normalized
-        {
-            get { float m = magnitude; return m > 1e-5f ? new Vector2(x / m, y / m) : zero; }
-        }
 
         public void Set(float newX, float newY) { x = newX; y = newY; }
 

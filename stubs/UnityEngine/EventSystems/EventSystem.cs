@@ -20,12 +20,6 @@ namespace UnityEngine.EventSystems
         {
             currentSelectedGameObject = selected;
         }
-
-        /// <summary>No pointer hovers over the UI here: the host delivers clicks to handlers directly.</summary>
-        public bool IsPointerOverGameObject()
-        {
-            return false;
-        }
     }
 
     /// <summary>Data of an event sent by an event system.</summary>

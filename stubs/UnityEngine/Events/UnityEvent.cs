@@ -10,7 +10,6 @@ using System.Reflection;
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
 
     /// <summary>
     /// A call saved with an event: the public method named method, on target or, when type names
@@ -86,40 +85,12 @@ namespace UnityEngine.Events
             _calls.Add(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            _calls.Remove(call);
-        }
-
         /// <summary>Runs every listener, then the persistent calls; a listener added while running waits for the next call.</summary>
         public void Invoke()
         {
             foreach (UnityAction call in _calls.ToArray())
             {
                 call();
-            }
-            InvokePersistentCalls();
-        }
-    }
-
-    /// <summary>An event with one argument.</summary>
-    public class UnityEvent<T0> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0> call)
-        {
-            _calls.Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            _calls.Remove(call);
-        }
-
-        public void Invoke(T0 arg0)
-        {
-            foreach (UnityAction<T0> call in _calls.ToArray())
-            {
-                call(arg0);
             }
             InvokePersistentCalls();
         }

@@ -1,17 +1,16 @@
 // Stand-in for UnityEngine.Purchasing (Unity IAP): a store that lists the products the game
 // configures and answers every purchase as unpaid, unless a test's own call sets StoreStandIn.Pays.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType { Consumable, NonConsumable, Subscription }
+    public enum ProductType { Consumable }
 
     public enum InitializationFailureReason { NoProductsAvailable }
 
     public enum PurchaseFailureReason { ProductUnavailable, PaymentDeclined }
 
-    public enum PurchaseProcessingResult { Complete, Pending }
+    public enum PurchaseProcessingResult { Complete }
 
     /// <summary>What the store shows of a product.</summary>
     public class ProductMetadata
@@ -50,9 +49,6 @@ namespace UnityEngine.Purchasing
         public ProductDefinition definition { get; private set; }
 
         public ProductMetadata metadata { get; private set; }
-
-        /// <summary>Set once the store has been paid for the product.</summary>
-        public string transactionID { get; internal set; }
     }
 
     /// <summary>The store's products, looked up by id.</summary>
@@ -96,7 +92,6 @@ namespace UnityEngine.Purchasing
     {
         ProductCollection products { get; }
         void InitiatePurchase(string productId);
-        void ConfirmPendingPurchase(Product product);
     }
 
     /// <summary>Platform-specific store extensions; the stand-in has none.</summary>
@@ -168,7 +163,6 @@ namespace UnityEngine.Purchasing
         /// <summary>Price text by product id, as the host's store lists them.</summary>
         public static readonly Dictionary<string, string> Prices = new Dictionary<string, string>();
 
-        private static int _transactions;
         private readonly IStoreListener _listener;
         private readonly ProductCollection _products = new ProductCollection();
 
@@ -196,13 +190,8 @@ namespace UnityEngine.Purchasing
             }
             else
             {
-                product.transactionID = "T" + (++_transactions);
                 _listener.ProcessPurchase(new PurchaseEventArgs(product));
             }
-        }
-
-        public void ConfirmPendingPurchase(Product product)
-        {
         }
     }
 }

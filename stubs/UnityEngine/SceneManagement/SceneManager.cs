@@ -13,8 +13,7 @@ namespace UnityEngine.SceneManagement
 
     public enum LoadSceneMode
     {
-        Single = 0,
-        Additive = 1
+        Single = 0
     }
 
     /// <summary>Loads scenes at the start of a following frame (Engine.RunFrames).</summary>
@@ -26,11 +25,6 @@ namespace UnityEngine.SceneManagement
 
         /// <summary>Raised once a loaded scene is active.</summary>
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
-
-        public static Scene GetActiveScene() { return _active; }
-
-        /// <summary>Replaces the scene at the start of the next frame.</summary>
-        public static void LoadScene(string sceneName) { LoadSceneAsync(sceneName); }
 
         /// <summary>
         /// Starts a load: the next frame brings progress to 0.9 and, while allowSceneActivation is

@@ -20,7 +20,6 @@ namespace UnityEngine.SocialPlatforms
     /// <summary>One score of a leaderboard.</summary>
     public interface IScore
     {
-        long value { get; }
     }
 
     public interface ILeaderboard
@@ -143,14 +142,6 @@ namespace UnityEngine
         }
 
         public static void ReportScore(long score, string board, Action<bool> callback)
-        {
-            if (callback != null)
-            {
-                callback(false);
-            }
-        }
-
-        public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
             if (callback != null)
             {

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.UI layout and scaling components (Unity engine): ScrollRect,
-// LayoutGroup, GridLayoutGroup and CanvasScaler keep their settings; nothing is laid out.
+// GridLayoutGroup and CanvasScaler keep their settings; nothing is laid out.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -17,13 +17,8 @@ namespace UnityEngine.UI
         }
     }
 
-    /// <summary>Base of the layout groups.</summary>
-    public abstract class LayoutGroup : UIBehaviour
-    {
-    }
-
     /// <summary>Places its children in a grid of equal cells.</summary>
-    public class GridLayoutGroup : LayoutGroup
+    public class GridLayoutGroup : UIBehaviour
     {
         private Vector2 _cellSize = new Vector2(100f, 100f);
 

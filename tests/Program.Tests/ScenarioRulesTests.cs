@@ -1,0 +1,251 @@
+using Assets.Script.Data;
+using Assets.Script.Manager;
+using Assets.Script.Manager.General;
+using Assets.Script.Plugin.Models;
+using Assets.Script.UI;
+using Example;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Program.Tests
+{
+    /// <summary>
+    /// J22 to J25, J29, J30: Leo and his followers, world reactions, news, the billboard, the
+    /// rules that differ by scenario and the small overlays. What the game's visual-scripting
+    /// graphs do (Leo's moves, queued news) is done here through the same WorldManager PM_*,
+    /// CharacterManager and NewsManager members the graphs call.
+    /// </summary>
+    public class ScenarioRulesTests
+    {
+        private const int PERIOD = 61;
+        private const int FAST_PERIOD = 30;
+        private const int COAL = 1101;
+
+        /// <summary>
+        /// Enters a scenario other than the first on easy, unlocked, through scenario select.
+        /// </summary>
+        private static void Enter(EScenarioType scenario)
+        {
+            GameRun.Start(GameRun.NewDataFolder(), 120);
+            UnityEngine.Random.InitState(1);
+            ScenarioManager.Instance.IsTutorialFinished = true;
+            ScenarioManager.Instance.UnLockScenario(scenario);
+            GameRun.Click("Menu/Start");
+            GameRun.Click("Scenarios/Scenario_" + (int)scenario);
+            GameRun.Click("Difficulty_1");
+            GameRun.Click("PlayButton");
+            Engine.RunFrames(60);
+        }
+
+        /// <summary>
+        /// Touches the region on the globe and confirms it as the start region.
+        /// </summary>
+        private static void StartIn(int regionId)
+        {
+            Host.ClickEarth(regionId);
+            Engine.RunFrames(2);
+            GameRun.Click("Panel_StartRegionButton/Confirm");
+        }
+
+        [Fact]
+        public void J22_LeoAppearsCleansCarbonRaisesAwarenessAndBuildsALab()
+        {
+            GameRun.EnterScenario(GameRun.NewDataFolder());
+            StartIn(1);
+            WorldManager world = WorldManager.Instance;
+            CharacterManager characters = CharacterManager.Instance;
+            GlobalTableStatic global = world.GlobalTable;
+            AbilityManager.Instance.GenerateAbility(COAL, true);
+
+            // Leo's graph: phase 1, cleaning carbon, in New York.
+            world.PM_LeoCurrentPhase = 1;
+            world.PM_LeoActionMode = 1;
+            world.SetLeoAppearRegion(world.GetSourceNode(101));
+            CharacterLeo leo = characters.Leo;
+            Assert.Equal(2, world.PM_IsLeoActive());
+            Assert.Equal(101, world.PM_GetLeoCurrentCityId());
+            Assert.True(leo.gameObject.activeSelf);
+            Assert.Equal(ELocType.LEO_CLEANING_CARBON, world.topNewsList[0].GetLocType());
+            Engine.RunFrames(PERIOD);
+            Assert.Equal(global.LeoDecreaseCarbonP1, world.GetSourceNode(101).LeoDecreasePollutionNumber);
+
+            // He travels to region 2 and raises its awareness.
+            world.PM_LeoActionMode = 2;
+            characters.SelectLeoGoto(201);
+            Assert.True(leo.IsTraveling);
+            Engine.RunFrames(PERIOD);
+            Assert.False(leo.IsTraveling);
+            Assert.Equal(201, leo.StaySourceId);
+            float awareness = world[2].GetRegionResearchAwarenessPoints();
+            Engine.RunFrames(PERIOD);
+            Assert.Equal(awareness + global.LeoIncreaseResearchAwarenessP1, world[2].GetRegionResearchAwarenessPoints(), 4);
+
+            // Then he builds a lab, which feeds carbon-capture research.
+            world.PM_LeoActionMode = 3;
+            world.PM_AddCityInLabList(202);
+            world.PM_SetCCSIncreaseFromLabs(2f);
+            characters.SelectLeoGoto(202);
+            Assert.Equal(1, characters.LabBuildTime);
+            Assert.Contains(CityEventType.LAB, world.GetSourceNode(202).CityEventTypeList);
+            Engine.RunFrames(PERIOD);
+            Assert.Equal(2f, world[2].ccsFromLab);
+            Panel_SourceBillboard billboard = UIManager.Instance.GetPanel(UIPanelType.InGame_SourceBillboard) as Panel_SourceBillboard;
+            Assert.True(billboard.GetSourceIcon(202).labImage.gameObject.activeSelf);
+            Assert.Equal(0, leo.MovingTimeLeft);
+
+            // Scenario 4: Leo's graph recruits a carbon follower in New York; the player bribes it
+            // from its billboard icon.
+            Enter(EScenarioType.SCENARIO4);
+            StartIn(1);
+            WorldManager_Scenario4 world4 = (WorldManager_Scenario4)WorldManager.Instance;
+            world4.PM_RecruitFollower(101, 1);
+            Assert.Contains(101, world4.PM_LeoFollower_List[Leo_Follower_Type.CARBON_FOLLOWER].Keys);
+            Assert.Equal(ELocType.RECRUIT_FOLLOWER, world4.topNewsList[0].GetLocType());
+            DarkForceManager.Instance.IncreaseDFP(100);
+            float dfp = DarkForceManager.Instance.DarkForcePoints;
+            Engine.RunFrames(2);
+            GameRun.Click("City_101_Follower_Icon/IconContainer");
+            LeoFollowerIcon follower = GameObject.Find("City_101_Follower_Icon").GetComponent<LeoFollowerIcon>();
+            Assert.Equal("Cost:" + world4.GlobalTable.CarbonFollowerPrice, follower.CostText.text);
+            GameRun.Click("City_101_Follower_Icon/PanelContainer/Content/Bride");
+            Assert.Equal(dfp - world4.GlobalTable.CarbonFollowerPrice, DarkForceManager.Instance.DarkForcePoints);
+            Assert.Contains(101, world4.PM_LeoFollower_List[Leo_Follower_Type.CARBON_FOLLOWER_CORRUPTED].Keys);
+            Assert.Equal(1, world4.BribeTimes);
+        }
+
+        [Fact]
+        public void J23_AGovernmentActionOfAnAwareRegionPassesAndCutsCoalProfit()
+        {
+            GameRun.EnterScenario(GameRun.NewDataFolder());
+            StartIn(1);
+            WorldManager world = WorldManager.Instance;
+            world[1]._IncreaseResearchAwareness(45f);
+
+            // A queued news item that starts government action 201 (North America, coal).
+            NewsManager.Instance.PanelNewsList.Add(new NewsPopup { ID = 1, affectWorldType = "201", priorityType = SequencePriorityType.MUST_SHOW, lastTime = 10 });
+            Engine.RunFrames(PERIOD);
+            WorldReactionData action = world.activeReactionList.Find(r => r.Id == 201);
+            Assert.Equal(WorldReactionType.GOVERNMENT_ACTION, action.type);
+            Assert.Equal(10, action.countdownTurn);
+
+            // Ten periods later the region is still aware enough: it passes, cuts coal's profit
+            // by a fifth and takes 20 dark-force points.
+            float dfp = DarkForceManager.Instance.DarkForcePoints;
+            GameRun.Click("TimeButtons/TimeFast");
+            for (int i = 0; i < 12 && world.activeReactionList.Contains(action); i++)
+            {
+                Engine.RunFrames(FAST_PERIOD);
+            }
+            Assert.Equal(WorldReactionData.ResultType.SUCCESS, action.result);
+            Assert.Contains(201, world.usedReactionList);
+            Assert.Equal(-0.2f, world.currentWorldReaction.abilityProfitPercentDic[COAL]);
+            Assert.Equal(dfp - 20f, DarkForceManager.Instance.DarkForcePoints);
+            Assert.Equal(ELocType.GOVERNMENT_ACTION, world.topNewsList[0].GetLocType());
+        }
+
+        [Fact]
+        public void J24_QueuedNewsShowsAsPopupSmallNewsAndTickerAndACopLandsInTheLists()
+        {
+            GameRun.EnterScenario(GameRun.NewDataFolder());
+            StartIn(1);
+            NewsManager news = NewsManager.Instance;
+            news.PanelNewsList.Add(new NewsPopup { ID = 1, priorityType = SequencePriorityType.MUST_SHOW, lastTime = 5 });
+            news.SmallNewsList.Add(new NewsSmall { ID = 2, mustHave = true, lastTime = 5 });
+            news.ScrollNewsList.Add(new NewsScrolling { ID = 3 });
+            Engine.RunFrames(PERIOD);
+
+            Panel_NewsHint popup = UIManager.Instance.GetPanel(UIPanelType.InGame_NewsHint) as Panel_NewsHint;
+            Assert.True(popup.gameObject.activeSelf);
+            Assert.Equal("Welcome to the dark side", popup.RedPanel.transform.Find("img_mask/titleImage/TitleText").GetComponent<Text>().text);
+            Panel_NewsSmall small = UIManager.Instance.GetPanel(UIPanelType.InGame_NewsSmall) as Panel_NewsSmall;
+            Assert.True(small.gameObject.activeSelf);
+            Assert.Equal("Coins to collect", small.titleText.text);
+            Panel_InGameHUD hud = UIManager.Instance.GetPanel(UIPanelType.InGame_HUD) as Panel_InGameHUD;
+            Assert.Equal("The world is warming. Disasters grow stronger.", hud.tickerText.text);
+            GameRun.Click("RedPanel/ButtonClose");
+            Assert.False(popup.gameObject.activeSelf);
+
+            // A news item that opens a climate summit: the ticker, the news list and the top news.
+            news.PanelNewsList.Add(new NewsPopup { ID = 1, affectWorldType = "101", priorityType = SequencePriorityType.MUST_SHOW, lastTime = 5 });
+            Engine.RunFrames(PERIOD);
+            WorldReactionData cop = WorldManager.Instance.activeReactionList.Find(r => r.type == WorldReactionType.COP_VOTE);
+            Assert.NotNull(NewsList.Instance.GetNewsListItem(NewsListType.COP, cop.holdCityId));
+            Assert.Equal(ELocType.COP_OPEN, WorldManager.Instance.topNewsList[0].GetLocType());
+            Assert.Contains(CityEventType.COP, WorldManager.Instance.GetSourceNode(cop.holdCityId).CityEventTypeList);
+        }
+
+        [Fact]
+        public void J25_ACityIconOpensItsPopupAndTheRegionsCoinBubblePays()
+        {
+            GameRun.EnterScenario(GameRun.NewDataFolder());
+            StartIn(1);
+            WorldManager world = WorldManager.Instance;
+            AbilityManager.Instance.GenerateAbility(COAL, true);
+            Engine.RunFrames(2 * PERIOD);
+
+            Panel_SourceBillboard billboard = UIManager.Instance.GetPanel(UIPanelType.InGame_SourceBillboard) as Panel_SourceBillboard;
+            SourceIcon newYork = billboard.GetSourceIcon(101);
+            GameRun.Click("City_101_Icon/IconContainer");
+            Assert.True(newYork.cityContainer.activeSelf);
+            Assert.Equal("New York", newYork.cityNameText.text);
+            GameRun.Click("City_101_Icon/IconContainer");
+            Assert.False(newYork.cityContainer.activeSelf);
+
+            // Two periods of coal profit fill North America's coin bubble; touching the region
+            // pays it and the bubble goes.
+            Region northAmerica = world[1];
+            Assert.True(northAmerica.moneyPackVFX.gameObject.activeInHierarchy);
+            float dfp = DarkForceManager.Instance.DarkForcePoints;
+            Host.ClickEarth(1);
+            Engine.RunFrames(2);
+            Assert.Equal(dfp + world.OneCoinValue, DarkForceManager.Instance.DarkForcePoints);
+            Assert.False(northAmerica.moneyPackVFX.gameObject.activeInHierarchy);
+        }
+
+        [Fact]
+        public void J29_Scenario2CitiesEmitWithoutAbilitiesAndWarmingPaysPerDegree()
+        {
+            Enter(EScenarioType.SCENARIO2);
+            StartIn(1);
+            WorldManager world = WorldManager.Instance;
+            Assert.IsType<WorldManager_Scenario2>(world);
+            Assert.Empty(AbilityManager.Instance.LearntAbilities);
+            float dfp = DarkForceManager.Instance.DarkForcePoints;
+            float temperature = world.WorldTemperature;
+
+            Engine.RunFrames(PERIOD);
+            Assert.True(world.PollutionAmount > 0f);
+            Assert.True(world.WorldTemperature > temperature);
+            // The points show whole; the fraction waits for the next income.
+            Assert.Equal(world.WorldTemperature - temperature, world.GetDeltaTemperature(), 4);
+            Assert.Equal(Mathf.FloorToInt(dfp + world.GetDeltaTemperature() * world.GlobalTable.CurrencyPerDegree), DarkForceManager.Instance.DarkForcePoints);
+        }
+
+        [Fact]
+        public void J30_TheDateToastHidesAfterFiveSecondsAndThePrecastRingShowsWhileAiming()
+        {
+            GameRun.EnterScenario(GameRun.NewDataFolder());
+            StartIn(1);
+            // No script shows the date toast; it is shown through UIManager as its caller would.
+            UIManager.Instance.ShowPanel(UIPanelType.InGame_ShowTime, true);
+            Panel_ShowTime toast = UIManager.Instance.GetPanel(UIPanelType.InGame_ShowTime) as Panel_ShowTime;
+            Assert.True(toast.gameObject.activeSelf);
+            Assert.Equal(TimeManager.Instance.GameTime.ToShortDateString(), toast.timeText.text);
+            Engine.RunFrames(5 * 30 + 2);
+            Assert.False(toast.gameObject.activeSelf);
+
+            // The disaster button opens the ring; the cast on the globe closes it.
+            SequenceManager.Instance.IsDisasterButtonShow = true;
+            WorldManager.Instance.ManuallyCreateBubble(101, DisasterManager.Instance.disasterPointManager.MaxPoints);
+            Engine.RunFrames(1);
+            GameRun.Click("DisasterCreator/Disaster");
+            UIPanelBase ring = UIManager.Instance.GetPanel(UIPanelType.Disaster_Precast);
+            Assert.True(ring.gameObject.activeSelf);
+            Assert.Equal(new Vector3(0.5f, 0.5f, 0f), DisasterPrecastEffect.s_ray_viewPos);
+            Host.ClickEarth(2);
+            Engine.RunFrames(2);
+            Assert.False(ring.gameObject.activeSelf);
+        }
+    }
+}
