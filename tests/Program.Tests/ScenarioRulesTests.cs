@@ -223,6 +223,91 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void J29_Scenario5AShippingLanePaysIntoItsHarbourAndTheDarkForceTargetWins()
+        {
+            Enter(EScenarioType.SCENARIO5);
+            StartIn(1);
+            WorldManager world = WorldManager.Instance;
+            Assert.IsType<Region_Scenario5>(world[2]);
+            DarkForceManager.Instance.IncreaseDFP(100);
+
+            // Coal, then the shipping lane from North America to South America (lane 1).
+            GameRun.Click("RightContainer/AbilityButton");
+            GameRun.Click("MainPanel/AbilityIcon_1101");
+            GameRun.Click("RightContainer/ActiveButton");
+            GameRun.Click("MainPanel/AbilityIcon_1201");
+            GameRun.Click("RightContainer/ActiveButton");
+            GameRun.Click("Panel_AbilityMap/RightContainer/Close");
+            Engine.RunFrames(PERIOD);
+
+            // The lane's profit goes into the importing region's harbour, 2 * 100 + 1, not its
+            // coin bubble.
+            HarborData harbour = world.harborDatas[201];
+            Assert.True(harbour.IsActive);
+            Assert.Equal(AbilityManager.Instance.AbilityDictionary[1201].profitOneTurn, harbour.currencyNotCollect, 4);
+            Assert.Equal(0f, world.harborDatas[101].currencyNotCollect);
+
+            WinLoseManager_Scenario5 rules = (WinLoseManager_Scenario5)WinLoseManager.Instance;
+            DarkForceManager.Instance.IncreaseDFP(rules.WinDarkForcePoints - DarkForceManager.Instance.DarkForcePoints);
+            Engine.RunFrames(PERIOD);
+            Assert.True(rules.IsWin);
+            Panel_PopUpMessageBox result = Object.FindObjectOfType<Panel_PopUpMessageBox>();
+            Assert.Equal("You gathered a dark fortune!", result.contentText.text);
+        }
+
+        [Fact]
+        public void J29_Scenario6DaysPassExploringFindsItemsTravelCostsAndObjectivesWin()
+        {
+            Enter(EScenarioType.SCENARIO6);
+            StartIn(1);
+            // The survivor is born on the touched block of the start region.
+            Host.ClickEarth(1);
+            Engine.RunFrames(2);
+            TravelManager travel = TravelManager.Instance;
+            LogicResManager resources = LogicResManager.Instance;
+            Assert.Equal(1, travel.CurrentRegionId);
+            System.DateTime day = TimeManager.Instance.GameTime;
+            Engine.RunFrames(PERIOD);
+            Assert.Equal(day.AddDays(1), TimeManager.Instance.GameTime);
+
+            // The abandoned supermarket costs 10 fuel and 5 food and holds canned food (+20 food).
+            GameRun.Click("Panel_Hud_Scenario6/Explore");
+            GameRun.Click("Explore_0");
+            Assert.Equal(new[] { 1 }, InventoryManager.Instance.ItemIds);
+            Assert.Equal(50f, resources.GetCurResourceValue(ELogicResType.eStart));
+            Assert.Equal(75f, resources.GetCurResourceValue(ELogicResType.Health));
+            GameRun.Click("RewardCover/BG");
+            Engine.RunFrames(PERIOD);
+            Assert.Equal("LOC_Scenario6_Objective_2", ObjectiveManager.Instance.GetCurrentObjective().LocObj);
+
+            // A trip to Europe, another region, costs twice 10 fuel and 5 water.
+            GameRun.Click("Panel_Hud_Scenario6/Travel");
+            Host.ClickEarth(3);
+            Engine.RunFrames(2);
+            Assert.Equal(1, travel.CurrentRegionId);
+            Host.ClickEarth(3);
+            Engine.RunFrames(2);
+            Assert.Equal(3, travel.CurrentRegionId);
+            Assert.Equal(30f, resources.GetCurResourceValue(ELogicResType.eStart));
+            Assert.Equal(50f, resources.GetCurResourceValue(ELogicResType.Jeep));
+            GameRun.Click("RewardCover/BG");
+
+            // Two more explorations finish the last objective. Each day checks one objective, and
+            // the win is seen the day after the last.
+            for (int i = 0; i < 2; i++)
+            {
+                GameRun.Click("Panel_Hud_Scenario6/Explore");
+                GameRun.Click("Explore_0");
+                GameRun.Click("RewardCover/BG");
+            }
+            Engine.RunFrames(3 * PERIOD);
+            Assert.True(ObjectiveManager.Instance.IsAllObjectiveFinished());
+            Assert.True(WinLoseManager.Instance.IsWin);
+            Panel_PopUpMessageBox result = Object.FindObjectOfType<Panel_PopUpMessageBox>();
+            Assert.Equal("You completed every objective!", result.contentText.text);
+        }
+
+        [Fact]
         public void J30_TheDateToastHidesAfterFiveSecondsAndThePrecastRingShowsWhileAiming()
         {
             GameRun.EnterScenario(GameRun.NewDataFolder());
