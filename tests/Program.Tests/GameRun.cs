@@ -2,7 +2,9 @@ using System;
 using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
+using Assets.Script.Manager;
 using Assets.Script.Manager.General;
+using Example;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -31,20 +33,34 @@ namespace Program.Tests
         }
 
         /// <summary>
-        /// Enters scenario 1 on easy with a profile past the tutorial, through scenario select as
-        /// a player does, and waits for the loading page to go. Random draws are seeded so a run
-        /// repeats.
+        /// Enters a scenario (scenario 1 unless named) on easy with a profile past the tutorial,
+        /// unlocking it, through scenario select as a player does, and waits for the loading page
+        /// to go. Random draws are seeded so a run repeats.
         /// </summary>
-        public static void EnterScenario(string dataFolder)
+        public static void EnterScenario(string dataFolder, EScenarioType scenario = EScenarioType.SCENARIO1)
         {
             Start(dataFolder, 120);
             UnityEngine.Random.InitState(1);
             ScenarioManager.Instance.IsTutorialFinished = true;
+            if (scenario != EScenarioType.SCENARIO1)
+            {
+                ScenarioManager.Instance.UnLockScenario(scenario);
+            }
             Click("Menu/Start");
-            Click("Scenarios/Scenario_1");
+            Click("Scenarios/Scenario_" + (int)scenario);
             Click("Difficulty_1");
             Click("PlayButton");
             Engine.RunFrames(60);
+        }
+
+        /// <summary>
+        /// Touches the region on the globe and confirms it as the start region.
+        /// </summary>
+        public static void StartIn(int regionId)
+        {
+            Host.ClickEarth(regionId);
+            Engine.RunFrames(2);
+            Click("Panel_StartRegionButton/Confirm");
         }
 
         /// <summary>

@@ -22,37 +22,11 @@ namespace Program.Tests
         private const int FAST_PERIOD = 30;
         private const int COAL = 1101;
 
-        /// <summary>
-        /// Enters a scenario other than the first on easy, unlocked, through scenario select.
-        /// </summary>
-        private static void Enter(EScenarioType scenario)
-        {
-            GameRun.Start(GameRun.NewDataFolder(), 120);
-            UnityEngine.Random.InitState(1);
-            ScenarioManager.Instance.IsTutorialFinished = true;
-            ScenarioManager.Instance.UnLockScenario(scenario);
-            GameRun.Click("Menu/Start");
-            GameRun.Click("Scenarios/Scenario_" + (int)scenario);
-            GameRun.Click("Difficulty_1");
-            GameRun.Click("PlayButton");
-            Engine.RunFrames(60);
-        }
-
-        /// <summary>
-        /// Touches the region on the globe and confirms it as the start region.
-        /// </summary>
-        private static void StartIn(int regionId)
-        {
-            Host.ClickEarth(regionId);
-            Engine.RunFrames(2);
-            GameRun.Click("Panel_StartRegionButton/Confirm");
-        }
-
         [Fact]
         public void J22_LeoAppearsCleansCarbonRaisesAwarenessAndBuildsALab()
         {
             GameRun.EnterScenario(GameRun.NewDataFolder());
-            StartIn(1);
+            GameRun.StartIn(1);
             WorldManager world = WorldManager.Instance;
             CharacterManager characters = CharacterManager.Instance;
             GlobalTableStatic global = world.GlobalTable;
@@ -96,8 +70,8 @@ namespace Program.Tests
 
             // Scenario 4: Leo's graph recruits a carbon follower in New York; the player bribes it
             // from its billboard icon.
-            Enter(EScenarioType.SCENARIO4);
-            StartIn(1);
+            GameRun.EnterScenario(GameRun.NewDataFolder(), EScenarioType.SCENARIO4);
+            GameRun.StartIn(1);
             WorldManager_Scenario4 world4 = (WorldManager_Scenario4)WorldManager.Instance;
             world4.PM_RecruitFollower(101, 1);
             Assert.Contains(101, world4.PM_LeoFollower_List[Leo_Follower_Type.CARBON_FOLLOWER].Keys);
@@ -118,7 +92,7 @@ namespace Program.Tests
         public void J23_AGovernmentActionOfAnAwareRegionPassesAndCutsCoalProfit()
         {
             GameRun.EnterScenario(GameRun.NewDataFolder());
-            StartIn(1);
+            GameRun.StartIn(1);
             WorldManager world = WorldManager.Instance;
             world[1]._IncreaseResearchAwareness(45f);
 
@@ -148,7 +122,7 @@ namespace Program.Tests
         public void J24_QueuedNewsShowsAsPopupSmallNewsAndTickerAndACopLandsInTheLists()
         {
             GameRun.EnterScenario(GameRun.NewDataFolder());
-            StartIn(1);
+            GameRun.StartIn(1);
             NewsManager news = NewsManager.Instance;
             news.PanelNewsList.Add(new NewsPopup { ID = 1, priorityType = SequencePriorityType.MUST_SHOW, lastTime = 5 });
             news.SmallNewsList.Add(new NewsSmall { ID = 2, mustHave = true, lastTime = 5 });
@@ -179,7 +153,7 @@ namespace Program.Tests
         public void J25_ACityIconOpensItsPopupAndTheRegionsCoinBubblePays()
         {
             GameRun.EnterScenario(GameRun.NewDataFolder());
-            StartIn(1);
+            GameRun.StartIn(1);
             WorldManager world = WorldManager.Instance;
             AbilityManager.Instance.GenerateAbility(COAL, true);
             Engine.RunFrames(2 * PERIOD);
@@ -206,8 +180,8 @@ namespace Program.Tests
         [Fact]
         public void J29_Scenario2CitiesEmitWithoutAbilitiesAndWarmingPaysPerDegree()
         {
-            Enter(EScenarioType.SCENARIO2);
-            StartIn(1);
+            GameRun.EnterScenario(GameRun.NewDataFolder(), EScenarioType.SCENARIO2);
+            GameRun.StartIn(1);
             WorldManager world = WorldManager.Instance;
             Assert.IsType<WorldManager_Scenario2>(world);
             Assert.Empty(AbilityManager.Instance.LearntAbilities);
@@ -225,8 +199,8 @@ namespace Program.Tests
         [Fact]
         public void J29_Scenario5AShippingLanePaysIntoItsHarbourAndTheDarkForceTargetWins()
         {
-            Enter(EScenarioType.SCENARIO5);
-            StartIn(1);
+            GameRun.EnterScenario(GameRun.NewDataFolder(), EScenarioType.SCENARIO5);
+            GameRun.StartIn(1);
             WorldManager world = WorldManager.Instance;
             Assert.IsType<Region_Scenario5>(world[2]);
             DarkForceManager.Instance.IncreaseDFP(100);
@@ -258,8 +232,8 @@ namespace Program.Tests
         [Fact]
         public void J29_Scenario6DaysPassExploringFindsItemsTravelCostsAndObjectivesWin()
         {
-            Enter(EScenarioType.SCENARIO6);
-            StartIn(1);
+            GameRun.EnterScenario(GameRun.NewDataFolder(), EScenarioType.SCENARIO6);
+            GameRun.StartIn(1);
             // The survivor is born on the touched block of the start region.
             Host.ClickEarth(1);
             Engine.RunFrames(2);
@@ -311,7 +285,7 @@ namespace Program.Tests
         public void J30_TheDateToastHidesAfterFiveSecondsAndThePrecastRingShowsWhileAiming()
         {
             GameRun.EnterScenario(GameRun.NewDataFolder());
-            StartIn(1);
+            GameRun.StartIn(1);
             // No script shows the date toast; it is shown through UIManager as its caller would.
             UIManager.Instance.ShowPanel(UIPanelType.InGame_ShowTime, true);
             Panel_ShowTime toast = UIManager.Instance.GetPanel(UIPanelType.InGame_ShowTime) as Panel_ShowTime;

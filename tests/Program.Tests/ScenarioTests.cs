@@ -31,16 +31,6 @@ namespace Program.Tests
             return UIManager.Instance.GetPanel(UIPanelType.InGame_HUD) as Panel_InGameHUD;
         }
 
-        /// <summary>
-        /// Touches the region on the globe and confirms it as the start region.
-        /// </summary>
-        private static void StartIn(int regionId)
-        {
-            Host.ClickEarth(regionId);
-            Engine.RunFrames(2);
-            GameRun.Click("Panel_StartRegionButton/Confirm");
-        }
-
         private static string ShownText(UIPanelBase panel, string path)
         {
             return panel.transform.Find(path).GetComponent<Text>().text;
@@ -98,7 +88,7 @@ namespace Program.Tests
         public void J16_PauseHoldsTheDatePlayTakesTwoSecondsAMonthAndFastOne()
         {
             GameRun.EnterScenario(GameRun.NewDataFolder());
-            StartIn(1);
+            GameRun.StartIn(1);
             TimeManager time = TimeManager.Instance;
 
             GameRun.Click("TimeButtons/TimePause");
@@ -124,7 +114,7 @@ namespace Program.Tests
         public void J17_EachPeriodAddsAMonthAwarenessAndTheCarbonAboveWhatTheWarmingHolds()
         {
             GameRun.EnterScenario(GameRun.NewDataFolder());
-            StartIn(1);
+            GameRun.StartIn(1);
             TimeManager time = TimeManager.Instance;
             WorldManager world = WorldManager.Instance;
             DateTime begin = time.GameTime;
@@ -153,7 +143,7 @@ namespace Program.Tests
         public void J18_PollutingWarmsTheWorldIntoPhaseTwoWithItsNewsAndHalo()
         {
             GameRun.EnterScenario(GameRun.NewDataFolder());
-            StartIn(1);
+            GameRun.StartIn(1);
             WorldManager world = WorldManager.Instance;
             AbilityManager.Instance.GenerateAbility(COAL, true);
             GameRun.Click("TimeButtons/TimeFast");
@@ -177,7 +167,7 @@ namespace Program.Tests
         public void J19_TouchingARegionCollectsItsCoinsAndSelectsIt()
         {
             GameRun.EnterScenario(GameRun.NewDataFolder());
-            StartIn(1);
+            GameRun.StartIn(1);
             WorldManager world = WorldManager.Instance;
             AbilityManager.Instance.GenerateAbility(COAL, true);
             float dfp = DarkForceManager.Instance.DarkForcePoints;
@@ -205,7 +195,7 @@ namespace Program.Tests
         public void J20_TheAbilityMapLearnsWithDarkForcePointsAndALaneLightsItsTradeLine()
         {
             GameRun.EnterScenario(GameRun.NewDataFolder());
-            StartIn(1);
+            GameRun.StartIn(1);
             AbilityManager abilities = AbilityManager.Instance;
             DarkForceManager darkForce = DarkForceManager.Instance;
 
@@ -252,7 +242,7 @@ namespace Program.Tests
         public void J21_ACastFromTheDisasterButtonStrikesTheBlockAndItsChainSpreads()
         {
             GameRun.EnterScenario(GameRun.NewDataFolder());
-            StartIn(1);
+            GameRun.StartIn(1);
             WorldManager world = WorldManager.Instance;
             DisasterManager disasters = DisasterManager.Instance;
 
@@ -280,7 +270,7 @@ namespace Program.Tests
         public void J26_TheInfoScreenPausesAndShowsRegionAndWorldFigures()
         {
             GameRun.EnterScenario(GameRun.NewDataFolder());
-            StartIn(1);
+            GameRun.StartIn(1);
             Engine.RunFrames(2 * PERIOD);
 
             GameRun.Click("RightContainer/Info");
@@ -305,7 +295,7 @@ namespace Program.Tests
         public void J27_DestroyingEveryCityWinsAndScenarioSelectGivesTheRedPlanets()
         {
             GameRun.EnterScenario(GameRun.NewDataFolder());
-            StartIn(1);
+            GameRun.StartIn(1);
             foreach (Region region in WorldManager.Instance.GetRegionDictionary().Values)
             {
                 foreach (SourceNode city in region.sourceNodeDictionary.Values)
@@ -333,7 +323,7 @@ namespace Program.Tests
         {
             string data = GameRun.NewDataFolder();
             GameRun.EnterScenario(data);
-            StartIn(1);
+            GameRun.StartIn(1);
             AbilityManager.Instance.GenerateAbility(COAL, true);
             Engine.RunFrames(2 * PERIOD);
             DateTime date = TimeManager.Instance.GameTime;
