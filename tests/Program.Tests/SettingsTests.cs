@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using Assets.Script.Localization;
 using Assets.Script.Manager;
 using Assets.Script.Manager.General;
@@ -16,8 +17,23 @@ namespace Program.Tests
     /// J9 to J13: settings, the user manual, social sign-ins and sharing, local notifications and
     /// the prompts, reached from the start menu as a player does.
     /// </summary>
-    public class SettingsTests
+    public class SettingsTests : IDisposable
     {
+        public void Dispose()
+        {
+            Environment.SetEnvironmentVariable("PROGRAM_UPDATE_DIR", null);
+        }
+
+        /// <summary>
+        /// Points the update server at a new folder and returns it.
+        /// </summary>
+        private static string UpdateFolder()
+        {
+            string folder = GameRun.NewDataFolder();
+            Environment.SetEnvironmentVariable("PROGRAM_UPDATE_DIR", folder);
+            return folder;
+        }
+
         private static T Panel<T>(UIPanelType type) where T : UIPanelBase
         {
             return UIGeneralManager.Instance.GetPanel(type) as T;
@@ -139,7 +155,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void J13_PromptsAskToQuitToLowerQualityAndToPatchAndLoadingDotsCycle()
+        public void J13_PromptsAskToQuitAndToLowerQualityAndLoadingDotsCycle()
         {
             GameRun.Start(GameRun.NewDataFolder(), 120);
             Input.pressedKey = KeyCode.Escape;
@@ -160,18 +176,49 @@ namespace Program.Tests
             GameRun.Click("Panel_AskQuality/Confirm");
             Assert.False(GlobalSettings.Instance.IsUseHighQuality);
 
-            bool answer = false;
-            Panel_DynamicUpdate update = UIGeneralManager.Instance.ShowPanel(UIPanelType.Dynamic_Update) as Panel_DynamicUpdate;
-            update.ShowAskUpdate("3 MB", ok => answer = ok);
-            Assert.Equal("Download size: 3 MB", update.FileSize.text);
-            GameRun.Click("Box/Confirm");
-            Assert.True(answer);
-
             Panel_IngameLoading loading = UIGeneralManager.Instance.ShowPanel(UIPanelType.Ingame_loading) as Panel_IngameLoading;
             Engine.RunFrames(1);
             Assert.Equal(".", loading.text_progress.text);
             Engine.RunFrames(16);
             Assert.Equal("..", loading.text_progress.text);
+        }
+
+        [Fact]
+        public void J13_APatchIsOfferedWithItsSizeDownloadedWithProgressAndShownAsTheVersion()
+        {
+            string server = UpdateFolder();
+            File.WriteAllText(Path.Combine(server, "manifest.txt"), "app=1.0.0.0\npatch=1.0.2.0\nfile=p.bin\nstore=s");
+            File.WriteAllBytes(Path.Combine(server, "p.bin"), new byte[1048576]);
+            string data = GameRun.NewDataFolder();
+            GameRun.Start(data);
+            Panel_DynamicUpdate update = Panel<Panel_DynamicUpdate>(UIPanelType.Dynamic_Update);
+            Assert.Equal("Download size: 1.0 MB", update.FileSize.text);
+
+            GameRun.Click("Box/Confirm");
+            Assert.Equal("18%", update.UpdatingProgress.text);
+            Engine.RunFrames(120);
+            Assert.Equal(1048576, new FileInfo(Path.Combine(data, "p.bin")).Length);
+            Assert.Equal("Version 1.0.2.0", Panel<Panel_StartMenu>(UIPanelType.Start_Menu).VersionText.text);
+        }
+
+        [Fact]
+        public void AnUnreachableServerAsksToRetryANewerAppOpensTheStoreAndTheSameVersionGoesOn()
+        {
+            string server = UpdateFolder();
+            GameRun.Start(GameRun.NewDataFolder());
+            Panel_DynamicUpdate update = Panel<Panel_DynamicUpdate>(UIPanelType.Dynamic_Update);
+            Assert.True(update.AskRetry.activeSelf);
+
+            File.WriteAllText(Path.Combine(server, "manifest.txt"), "app=1.1.0.0\npatch=1.0.0.0\nfile=p.bin\nstore=market://app");
+            GameRun.Click("Box/Confirm");
+            Assert.True(update.AskAppUpdate.activeSelf);
+            GameRun.Click("Box/Confirm");
+            Assert.Equal("market://app", Engine.LastOpenedUrl);
+
+            File.WriteAllText(Path.Combine(server, "manifest.txt"), "app=1.0.0.0\npatch=1.0.0.0\nfile=p.bin\nstore=s");
+            GameRun.Start(GameRun.NewDataFolder(), 120);
+            Assert.Null(Panel<Panel_DynamicUpdate>(UIPanelType.Dynamic_Update));
+            Assert.True(Panel<Panel_StartMenu>(UIPanelType.Start_Menu).gameObject.activeInHierarchy);
         }
     }
 }
