@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Reflection;
 using System.Text;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -10,12 +11,14 @@ using Assets.Script.Cameras;
 using Assets.Script.Data;
 using Assets.Script.Manager;
 using Assets.Script.Manager.General;
+using Assets.Script.UI;
 
 namespace Example
 {
     /// <summary>
     /// Plays the Unity player's part on the console: creates the title scene's object, runs frames,
-    /// passes typed commands to the game and prints the log and what the screen shows.
+    /// passes typed commands to the game and prints the log and what the screen shows. The news,
+    /// leo and pm commands make the calls that the scene's visual-scripting graphs made.
     /// </summary>
     public static class Host
     {
@@ -31,9 +34,10 @@ namespace Example
             new GameObject("ApplicationMgr").AddComponent<ApplicationMgr>();
             Engine.RunFrames(1, FRAME);
             Show();
-            Console.WriteLine("commands: show | click <button> | wait <seconds> | earth <region> | back | pause | resume | quit");
+            Console.WriteLine("commands: show | click <button> [n] | wait <seconds> | earth <region> [block or city] | swipe <object> <dx> [dy] | back | pause | resume | quit");
+            Console.WriteLine("graphs' part: news big <id> [tutorial step] [reaction code] | news small <id> | news ticker <id> | leo appear|goto <city> | leo hide | pm <PM_ member without PM_> [values]");
             string line;
-            while ((line = Console.ReadLine()) != null)
+            while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
             {
                 string[] words = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
                 if (words.Length == 0)
@@ -42,13 +46,15 @@ namespace Example
                 }
                 Console.WriteLine("> " + line.Trim());
                 string arg = words.Length > 1 ? words[1] : string.Empty;
+                string[] parts = arg.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                 switch (words[0])
                 {
                     case "show":
                         Show();
                         break;
                     case "click":
-                        Click(arg);
+                        int n;
+                        Click(parts.Length > 1 && int.TryParse(parts[parts.Length - 1], out n) ? arg.Substring(0, arg.LastIndexOf(' ')) : arg, parts.Length > 1 && int.TryParse(parts[parts.Length - 1], out n) ? n : 1);
                         Engine.RunFrames(2, FRAME);
                         Show();
                         break;
@@ -59,11 +65,36 @@ namespace Example
                         Show();
                         break;
                     case "earth":
-                        int regionId;
-                        int.TryParse(arg, out regionId);
-                        ClickEarth(regionId);
+                        int regionId, target = 0;
+                        int.TryParse(parts.Length > 0 ? parts[0] : arg, out regionId);
+                        if (parts.Length > 1) int.TryParse(parts[1], out target);
+                        ClickEarth(regionId, target);
                         Engine.RunFrames(2, FRAME);
                         Show();
+                        break;
+                    case "swipe":
+                        Swipe(parts[0], float.Parse(parts[1], CultureInfo.InvariantCulture), parts.Length > 2 ? float.Parse(parts[2], CultureInfo.InvariantCulture) : 0f);
+                        Engine.RunFrames(30, FRAME);
+                        Show();
+                        break;
+                    case "news":
+                        News(parts);
+                        Engine.RunFrames(2, FRAME);
+                        break;
+                    case "leo":
+                        if (parts[0] == "appear") WorldManager.Instance.SetLeoAppearRegion(WorldManager.Instance.GetSourceNode(int.Parse(parts[1])));
+                        else if (parts[0] == "goto") CharacterManager.Instance.SelectLeoGoto(int.Parse(parts[1]));
+                        else CharacterManager.Instance.HideLeo();
+                        Engine.RunFrames(2, FRAME);
+                        Show();
+                        break;
+                    case "bubble":
+                        WorldManager.Instance.ManuallyCreateBubble(int.Parse(parts[0]), int.Parse(parts[1]));
+                        Engine.RunFrames(2, FRAME);
+                        Show();
+                        break;
+                    case "pm":
+                        Pm(parts);
                         break;
                     case "back":
                         Input.pressedKey = KeyCode.Escape;
@@ -76,26 +107,28 @@ namespace Example
                         Engine.RunFrames(1, FRAME);
                         break;
                     case "quit":
-                        Engine.Quit();
-                        return;
+                        Application.Quit();
+                        break;
                     default:
                         Console.WriteLine("unknown command: " + words[0]);
                         break;
                 }
             }
+            Console.WriteLine("quit");
             Engine.Quit();
         }
 
         /// <summary>
-        /// Clicks the first active, interactable button whose object name or path ends with the name.
+        /// Clicks the n-th (from 1) active, interactable button whose object name or path ends with
+        /// the name, through the event system as a touch does.
         /// </summary>
-        private static void Click(string name)
+        private static void Click(string name, int n)
         {
             foreach (Button button in UnityEngine.Object.FindObjectsOfType<Button>())
             {
-                if (button.gameObject.activeInHierarchy && button.interactable && Path(button.transform).EndsWith(name, StringComparison.OrdinalIgnoreCase))
+                if (button.gameObject.activeInHierarchy && button.interactable && Path(button.transform).EndsWith(name, StringComparison.OrdinalIgnoreCase) && --n == 0)
                 {
-                    button.onClick.Invoke();
+                    ExecuteEvents.Execute(button.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
                     return;
                 }
             }
@@ -103,10 +136,94 @@ namespace Example
         }
 
         /// <summary>
-        /// Touches the globe on the region's land block that faces the camera most, turning the
-        /// globe first when that block is on the far side, as a player drags it into view.
+        /// Drags the shown object whose path ends with the name by dx, dy over five frames:
+        /// begin-drag, drag, end-drag, as a finger does.
         /// </summary>
-        public static void ClickEarth(int regionId)
+        private static void Swipe(string name, float dx, float dy)
+        {
+            foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
+            {
+                if (!Path(t).EndsWith(name, StringComparison.OrdinalIgnoreCase))
+                {
+                    continue;
+                }
+                PointerEventData data = new PointerEventData(EventSystem.current);
+                data.delta = new Vector2(dx / 5f, dy / 5f);
+                ExecuteEvents.Execute(t.gameObject, data, ExecuteEvents.beginDragHandler);
+                for (int i = 0; i < 5; i++)
+                {
+                    ExecuteEvents.Execute(t.gameObject, data, ExecuteEvents.dragHandler);
+                    Engine.RunFrames(1, FRAME);
+                }
+                ExecuteEvents.Execute(t.gameObject, data, ExecuteEvents.endDragHandler);
+                return;
+            }
+            Console.WriteLine("no object " + name);
+        }
+
+        /// <summary>
+        /// Queues a NewsHintStatic item as the graphs did: a big news (MUST_SHOW, with its tutorial
+        /// step and world-reaction code), a small news or a ticker line.
+        /// </summary>
+        private static void News(string[] args)
+        {
+            NewsManager news = NewsManager.Instance;
+            int id = int.Parse(args[1]);
+            if (args[0] == "small")
+            {
+                news.SmallNewsList.Add(new NewsSmall { ID = id, mustHave = true, lastTime = 5 });
+            }
+            else if (args[0] == "ticker")
+            {
+                news.ScrollNewsList.Add(new NewsScrolling { ID = id });
+            }
+            else
+            {
+                news.PanelNewsList.Add(new NewsPopup { ID = id, priorityType = SequencePriorityType.MUST_SHOW, lastTime = 10,
+                    tutorialType = args.Length > 2 ? (TutorialType)Enum.Parse(typeof(TutorialType), args[2], true) : TutorialType.NONE,
+                    affectWorldType = args.Length > 3 ? args[3] : "0" });
+            }
+        }
+
+        /// <summary>
+        /// Sets the world's PM_ field, or calls its PM_ method with the values, as a graph does, and
+        /// prints what a call returns.
+        /// </summary>
+        private static void Pm(string[] args)
+        {
+            WorldManager world = WorldManager.Instance;
+            FieldInfo field = world.GetType().GetField("PM_" + args[0]);
+            if (field != null)
+            {
+                field.SetValue(world, Convert.ChangeType(args[1], field.FieldType, CultureInfo.InvariantCulture));
+                return;
+            }
+            foreach (MethodInfo method in world.GetType().GetMethods())
+            {
+                ParameterInfo[] parameters = method.GetParameters();
+                if (method.Name != "PM_" + args[0] || parameters.Length != args.Length - 1)
+                {
+                    continue;
+                }
+                object[] values = new object[parameters.Length];
+                for (int i = 0; i < values.Length; i++)
+                {
+                    Type type = parameters[i].ParameterType;
+                    values[i] = type.IsEnum ? Enum.Parse(type, args[i + 1]) : Convert.ChangeType(args[i + 1], type, CultureInfo.InvariantCulture);
+                }
+                object result = method.Invoke(world, values);
+                Console.WriteLine("PM_" + args[0] + (method.ReturnType == typeof(void) ? " done" : " = " + result));
+                return;
+            }
+            Console.WriteLine("no member PM_" + args[0]);
+        }
+
+        /// <summary>
+        /// Touches the globe on the region's land block that faces the camera most, or on the given
+        /// block or city's block, turning the globe first when that block is on the far side, as a
+        /// player drags it into view.
+        /// </summary>
+        public static void ClickEarth(int regionId, int target = 0)
         {
             WorldManager world = WorldManager.Instance;
             Region region;
@@ -118,8 +235,15 @@ namespace Example
             Camera camera = CameraControl.Instance.targetCamera;
             Vector3 center = world.m_planetEarth.position;
             GameObject block = null;
+            SourceNode city = target > 0 && !world.GetBlockDictionary().ContainsKey(target) ? world.GetSourceNode(target) : null;
+            int aim = city != null ? city.BelongBlock : target;
             foreach (GameObject candidate in region.regionMeshList)
             {
+                if (candidate.GetComponent<Block>().blockId == aim)
+                {
+                    block = candidate;
+                    break;
+                }
                 if (block == null || Vector3.Angle(candidate.transform.position - center, camera.transform.position - center) < Vector3.Angle(block.transform.position - center, camera.transform.position - center))
                 {
                     block = candidate;
@@ -136,10 +260,10 @@ namespace Example
             PointerEventData data = new PointerEventData(EventSystem.current);
             data.position = Input.mousePosition;
             data.pointerPressRaycast = new RaycastResult { gameObject = hit.collider.gameObject };
-            Earth earth = world.m_planetEarth.GetComponent<Earth>();
-            earth.OnPointerDown(data);
-            earth.OnPointerUp(data);
-            earth.OnPointerClick(data);
+            GameObject earth = world.m_planetEarth.gameObject;
+            ExecuteEvents.Execute(earth, data, ExecuteEvents.pointerDownHandler);
+            ExecuteEvents.Execute(earth, data, ExecuteEvents.pointerUpHandler);
+            ExecuteEvents.Execute(earth, data, ExecuteEvents.pointerClickHandler);
         }
 
         /// <summary>

@@ -45,6 +45,9 @@ namespace UnityEngine.EventSystems
 
         public Vector2 position { get; set; }
 
+        /// <summary>How far the pointer moved since the last drag event.</summary>
+        public Vector2 delta { get; set; }
+
         /// <summary>The object under the pointer when it was pressed.</summary>
         public RaycastResult pointerPressRaycast { get; set; }
     }

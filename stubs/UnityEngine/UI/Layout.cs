@@ -1,13 +1,21 @@
-// Stand-in for UnityEngine.UI layout and scaling components (Unity engine): ScrollRect,
-// GridLayoutGroup and CanvasScaler keep their settings; nothing is laid out.
+// Stand-in for UnityEngine.UI layout and scaling components (Unity engine): ScrollRect moves its
+// content by a drag; GridLayoutGroup and CanvasScaler keep their settings; nothing is laid out.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    /// <summary>A scroll view.</summary>
-    public class ScrollRect : UIBehaviour
+    /// <summary>A scroll view: a drag moves the content along the allowed axes.</summary>
+    public class ScrollRect : UIBehaviour, IDragHandler
     {
         private bool _inertia = true;
+        public RectTransform content;
+        public bool horizontal = true;
+        public bool vertical = true;
+
+        public void OnDrag(PointerEventData eventData)
+        {
+            content.anchoredPosition += new Vector2(horizontal ? eventData.delta.x : 0f, vertical ? eventData.delta.y : 0f);
+        }
 
         /// <summary>Whether the content keeps moving after a drag.</summary>
         public bool inertia
