@@ -1,12 +1,14 @@
 using System;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using Assets.Script.Manager;
 
 namespace Assets.Script.Data
 {
     /// <summary>
     /// Added to the globe: hands the presses, releases and clicks the player makes on it to its
-    /// listeners (the world manager).
+    /// listeners (the world manager). A click is also a click on the screen, which closes the
+    /// open icon popups.
     /// </summary>
     public class Earth : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler
     {
@@ -28,6 +30,7 @@ namespace Assets.Script.Data
 
         public void OnPointerClick(PointerEventData eventData)
         {
+            EventManager.Instance.DispatchEvent(new ScreenClickEventArgs(eventData.pointerPressRaycast.gameObject));
             if (onPointerClick != null)
                 onPointerClick(eventData);
         }

@@ -23,6 +23,12 @@ namespace Assets.Script.Data
         public int affectLink;
         public float pollutionIncrease;
         public float pollutionPopulationModifier;
+        /// <summary>
+        /// Carbon a trade ability ships to each city of its import region per period, and the share
+        /// the shipping adds to it (a region's total holds the carbon with its share added).
+        /// </summary>
+        public float pollutionExport;
+        public float pollutionExportBonus;
         public float awarenessOneTurn;
         public float awarenessTotal;
         public float profitOneTurn;
@@ -61,6 +67,8 @@ namespace Assets.Script.Data
             affectLink = table.AffectLink;
             pollutionIncrease = table.PollutionIncrease;
             pollutionPopulationModifier = table.PopulationPollutionModifier;
+            pollutionExport = table.PollutionExport;
+            pollutionExportBonus = table.PollutionExportBonus;
             awarenessOneTurn = table.AwarenessOneTurn;
             awarenessTotal = table.AwarenessTotal;
             profitOneTurn = table.ProfitOneTurn;

@@ -217,7 +217,8 @@ namespace Assets.Script.Data
 
         /// <summary>
         /// Each living city emits its own carbon (once any polluting ability is learnt) plus what
-        /// the learnt product and trade abilities add for its population. A Leo staying in a city
+        /// the learnt product abilities add for its population and what the trade abilities
+        /// importing here ship along their lines. A Leo staying in a city
         /// cleans it or raises the region's awareness, by his action mode; the cleaning wears off
         /// once he leaves, the slower the more aware the region is. Carbon-capture research then
         /// grows with the awareness budget.
@@ -258,7 +259,7 @@ namespace Assets.Script.Data
             if (am.LearntImpExpAbilities.TryGetValue(regionId, out ability))
             {
                 popModifier += ability.pollutionPopulationModifier;
-                increase += ability.pollutionIncrease;
+                increase += ability.pollutionIncrease + ability.pollutionExport;
             }
             bool emitting = wm.GetAnyPollutionAbilityLearned();
             foreach (SourceNode source in sourceNodeDictionary.Values)
@@ -337,14 +338,15 @@ namespace Assets.Script.Data
         }
 
         /// <summary>
-        /// Adds awareness, kept within 0..MaxAwareness. A destroyed region, or a rise while an
-        /// ability holds awareness back, changes nothing.
+        /// Adds awareness, kept within 0..MaxAwareness, and updates the outlines that show it. A
+        /// destroyed region, or a rise while an ability holds awareness back, changes nothing.
         /// </summary>
         public void _IncreaseResearchAwareness(float updateAwareness)
         {
             if (GetRegionDestroyed() || (updateAwareness > 0f && WorldManager.Instance.IsInAwarenessPreventCountDown(regionId)))
                 return;
             _researchAwarenessPoints = Mathf.Clamp(_researchAwarenessPoints + updateAwareness, 0f, MaxAwareness);
+            WorldManager.Instance.UpdateFogDisplayFromAwareness();
         }
 
         /// <summary>
@@ -353,6 +355,7 @@ namespace Assets.Script.Data
         public void ReduceAwareness(float awarenessTotal)
         {
             _researchAwarenessPoints = Mathf.Max(0f, _researchAwarenessPoints - Mathf.Abs(awarenessTotal));
+            WorldManager.Instance.UpdateFogDisplayFromAwareness();
         }
 
         /// <summary>

@@ -242,6 +242,7 @@ namespace Assets.Script.Manager
             float carbon = sign * (1f + ability.carbonModify);
             total.pollutionIncrease += ability.pollutionIncrease * carbon;
             total.pollutionPopulationModifier += ability.pollutionPopulationModifier * carbon;
+            total.pollutionExport += ability.pollutionExport * (1f + ability.pollutionExportBonus) * carbon;
             total.UICarbonShow += sign * ability.UICarbonShow;
             total.UIProfitShow += sign * ability.UIProfitShow;
             total.leoReduce += sign * ability.leoReduce;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Assets.Script.Data;
 using Assets.Script.GamePlay.Visual;
+using Assets.Script.Manager.General;
 using Assets.Script.Plugin.Models;
 using Assets.Script.Plugin.StaticSync;
 using Assets.Script.Plugin.Utilities;
@@ -186,13 +187,21 @@ namespace Assets.Script.Manager
 
         #region Period update
         /// <summary>
-        /// One period: the shelter being built gets closer, and the fog grows toward the city's
-        /// pollution level.
+        /// One period: the shelter being built gets closer, the fog grows toward the city's
+        /// pollution level, and outside the tutorial a city that emits carbon makes a CO2 bubble
+        /// every CO2_Bubble_Interval periods (GlobalTableStatic).
         /// </summary>
         public void OnUpdatePerPeriod()
         {
             if (GetIsDestroyed())
                 return;
+            GlobalTableStatic global = WorldManager.Instance.GlobalTable;
+            if (PollutionPoints > 0f && ScenarioManager.Instance.CurrentScenarioType != EScenarioType.TUTORIAL
+                && (TimeManager.Instance.gameTime + m_sourceId) % global.CO2BubbleInterval == 0)
+            {
+                EventManager.Instance.DispatchEvent(new CarbonBarbleGenerateEventArgs(m_sourceId));
+                CO2EffectBehaviour.OnUpdateBubbleCloud(Mathf.CeilToInt(global.CO2BubbleToken * (1f + SkillMapManager.Instance.GetCarbonBubbleIncrease())));
+            }
             if (ShelterCountDown > 0)
             {
                 ShelterCountDown--;
@@ -300,6 +309,11 @@ namespace Assets.Script.Manager
             foreach (GameObject cityIcon in _cityIconDictionary.Values)
                 cityIcon.SetActive(false);
             WorldManager.Instance.PM_RemoveCityInLabList(m_sourceId);
+            WorldManager_Scenario4 world4 = WorldManager.Instance as WorldManager_Scenario4;
+            if (world4 != null)
+                world4.RemoveCityFollower(m_sourceId);
+            if (SkillMapManager.Instance.IsRetrieveDisasterTokenByDestroyCity())
+                WorldManager.Instance.ManuallyCreateBubble(m_sourceId, 1);
             SourceIcon icon = _GetIcon();
             if (icon != null)
             {

@@ -1,3 +1,4 @@
+using Assets.ServiceSocial;
 using Assets.Script.Localization;
 using Assets.Script.Manager.General;
 using Assets.Script.SaveLoad;
@@ -8,8 +9,9 @@ namespace Assets.Script.Manager
 {
     /// <summary>
     /// Decides each period whether the scenario is won or lost, then ends it: the clock stops,
-    /// the result is recorded for the red-planet reward, the finished run's save is deleted, and a
-    /// message with the result text leads back to scenario selection. The base rules: won when
+    /// the result is recorded for the red-planet reward, the dark-force points of scenarios 1 to 5
+    /// go to their leaderboard, the finished run's save is deleted, and a message with the result
+    /// text leads back to scenario selection. The base rules: won when
     /// every region is destroyed, lost when carbon capture research is complete.
     /// </summary>
     public class WinLoseManager : MonoBehaviour
@@ -107,6 +109,11 @@ namespace Assets.Script.Manager
                 scenario.IsTutorialFinished = true;
             }
             scenario.OnGameEnd(IsWin);
+            if (scenario.CurrentScenarioType >= EScenarioType.SCENARIO1 && scenario.CurrentScenarioType <= EScenarioType.SCENARIO5)
+            {
+                SocialManager.Instance.leaderboard.ReportScore((long)DarkForceManager.Instance.DarkForcePoints,
+                    (ELeaderboardType)(((int)scenario.CurrentScenarioType - 1) * 3 + (int)scenario.Difficulty - 1));
+            }
             SaveLoadManager.Instance.Delete(false);
             SaveLoadManager.Instance.Save(true);
 

@@ -123,11 +123,18 @@ namespace Assets.Script.Skill
         }
 
         /// <summary>
-        /// Marks its block, announces itself and starts the chain on the blocks it covers.
+        /// Marks its block and fades its highlight in, announces itself and starts the chain on
+        /// the blocks it covers.
         /// </summary>
         public virtual void OnStart()
         {
             affectBlock.InsertActiveDisasterInList(UniqueId);
+            HighlightFadeOnBlock fade = affectBlock.GetComponent<HighlightFadeOnBlock>();
+            if (fade == null)
+            {
+                fade = affectBlock.gameObject.AddComponent<HighlightFadeOnBlock>();
+            }
+            fade.StartFadeIn(affectBlock, WorldManager.Instance.colorDevil);
             EventManager.Instance.DispatchEvent(new DisasterBeginEventArgs(this));
             CheckAffectedBlock(affectBlock);
             ScanAffected(affectRadius);
@@ -159,12 +166,19 @@ namespace Assets.Script.Skill
         }
 
         /// <summary>
-        /// Frees its block and the cities it was listed on. affectBlock stays set for subclasses
-        /// that act on it after this.
+        /// Frees its block and the cities it was listed on; the block's highlight fades out and
+        /// goes once no disaster is left on it. affectBlock stays set for subclasses that act on
+        /// it after this.
         /// </summary>
         public virtual void OnStop()
         {
             affectBlock.RemoveActiveDisasterInList(UniqueId);
+            HighlightFadeOnBlock fade = affectBlock.GetComponent<HighlightFadeOnBlock>();
+            if (fade != null && affectBlock.GetActiveDisasterListOnBlock().Count == 0)
+            {
+                fade.onHighlightFadeEnd = delegate { Destroy(fade); };
+                fade.StartFadeOut();
+            }
             for (int i = 0; i < _affectedBlockIds.Count; i++)
             {
                 SourceNode source = _GetCity(_affectedBlockIds[i]);

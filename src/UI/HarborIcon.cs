@@ -1,11 +1,14 @@
 using Assets.Script.Cameras;
+using Assets.Script.Data;
+using Assets.Script.Manager;
 using UnityEngine;
 
 namespace Assets.Script.UI
 {
     /// <summary>
     /// Billboard marker of an active harbour: it follows the harbour's place on the globe and is
-    /// wanted (needToShow) only while that place faces the camera and is on screen.
+    /// wanted (needToShow) only while that place faces the camera and is on screen. It is the
+    /// harbour's coin bubble: touching it pays the harbour's stock as dark-force points.
     /// </summary>
     public class HarborIcon : MonoBehaviour
     {
@@ -33,6 +36,13 @@ namespace Assets.Script.UI
         /// from 82 degrees at the narrowest field of view to 67 at the widest, and the marker
         /// shrinks from 1 to 0.5 as the camera zooms out.
         /// </summary>
+        public void OnClickHarbor()
+        {
+            HarborData harbor = WorldManager.Instance.harborDatas[id];
+            DarkForceManager.Instance.IncreaseDFP(harbor.currencyNotCollect);
+            harbor.currencyNotCollect = 0f;
+        }
+
         public void UpdateHarborIcon()
         {
             CameraControl cameraControl = CameraControl.Instance;

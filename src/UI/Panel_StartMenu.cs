@@ -292,6 +292,15 @@ namespace Assets.Script.UI
                 SocialManager.Instance.facebook.Login(null);
             }
         }
+        /// <summary>
+        /// Shares to Facebook, through the share prompt while the player is not signed in.
+        /// </summary>
+        public void OnClickShare()
+        {
+            SoundManager.PlaySFX("ui_general_click");
+            SocialManager.Instance.facebook.Share();
+        }
+
         public void OnClickAchievement()
         {
             SoundManager.PlaySFX("ui_general_click");

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Assets.Script.Data;
 using Assets.Script.Manager;
+using Assets.Script.Manager.General;
 using Assets.Script.Skill;
 using UnityEngine;
 using UnityEngine.UI;
@@ -13,6 +14,8 @@ namespace Assets.Script.UI
     /// game pauses, the precast crosshair and its spread preview appear, and the next click on a
     /// block (or Release, at the block under the crosshair) casts the disaster there and spends
     /// the tokens. Setting activeType back to NONE, from here or from outside, closes the preview.
+    /// After a cast the button is off for Disatser_Cooldown periods, less the equipped powers'
+    /// cooldown reduction (SkillMapManager.GetCoolDownTime).
     /// </summary>
     public class UIDisasterCreator : MonoBehaviour
     {
@@ -32,9 +35,11 @@ namespace Assets.Script.UI
         /// Tokens gathered against the tokens a cast needs.
         /// </summary>
         public Text tokenText;
+        public Button disasterButton;
 
         private EDisasterType _activeType = EDisasterType.NONE;
         private DisasterPrecastEffect _precastEffect;
+        private float _cooldownEndTime;
 
         public EDisasterType activeType
         {
@@ -126,6 +131,7 @@ namespace Assets.Script.UI
         {
             DisasterPointManager points = DisasterManager.Instance.disasterPointManager;
             tokenText.text = points.DisasterPoints + " / " + points.MaxPoints;
+            disasterButton.interactable = TimeManager.Instance.gameTime >= _cooldownEndTime;
         }
 
         private bool _IsCharged()
@@ -156,6 +162,7 @@ namespace Assets.Script.UI
             }
             DisasterManager.Instance.CreateDisaster(type, block.transform.position, DisasterManager.Instance.GetDisasterSpreadRange(type),
                 1f, -1, -1, block.blockId, 1f, 1f);
+            _cooldownEndTime = TimeManager.Instance.gameTime + Mathf.Max(0f, WorldManager.Instance.GlobalTable.DisatserCooldown - SkillMapManager.Instance.GetCoolDownTime());
             activeType = EDisasterType.NONE;
         }
 

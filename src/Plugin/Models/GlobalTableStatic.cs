@@ -57,6 +57,12 @@ namespace Assets.Script.Plugin.Models
         public float ShelterBuildTime { get; set; }
         public float SmallNewsLifetime { get; set; }
         public int SmallNewsMinInterval { get; set; }
+        /// <summary>
+        /// Every CO2_Bubble_Interval periods each living city that emits carbon makes a CO2 bubble of
+        /// CO2_Bubble_Token disaster tokens, raised by the equipped bubble increase (SourceNode).
+        /// </summary>
+        public int CO2BubbleInterval { get; set; }
+        public int CO2BubbleToken { get; set; }
 
         public void Read(CsvReaderAdapter csvReader, int nLineNumber)
         {
@@ -110,6 +116,8 @@ namespace Assets.Script.Plugin.Models
             ShelterBuildTime = csvReader.GetFloat("Shelter_Build_Time", nLineNumber);
             SmallNewsLifetime = csvReader.GetFloat("Small_News_Lifetime", nLineNumber);
             SmallNewsMinInterval = csvReader.GetInt("Small_News_Min_Interval", nLineNumber);
+            CO2BubbleInterval = csvReader.GetInt("CO2_Bubble_Interval", nLineNumber);
+            CO2BubbleToken = csvReader.GetInt("CO2_Bubble_Token", nLineNumber);
         }
     }
 }
