@@ -1,7 +1,12 @@
+using System.Collections.Generic;
 using Assets.Script.Data;
+using Assets.Script.GamePlay.Visual;
 using Assets.Script.Manager;
 using Assets.Script.Manager.General;
 using Assets.Script.Plugin.Models;
+using Assets.Script.Plugin.StaticSync;
+using Assets.Script.Plugin.Utilities;
+using Assets.Script.Skill;
 using Assets.Script.UI;
 using Example;
 using UnityEngine;
@@ -305,6 +310,165 @@ namespace Program.Tests
             Host.ClickEarth(2);
             Engine.RunFrames(2);
             Assert.False(ring.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void EquippedSkillsChangeTheBubblesTokensTheCastCooldownAndADestroyedCitysToken()
+        {
+            GameRun.EnterScenario(GameRun.NewDataFolder());
+            GameRun.StartIn(1);
+            WorldManager world = WorldManager.Instance;
+            DisasterPointManager points = DisasterManager.Instance.disasterPointManager;
+            AbilityManager.Instance.GenerateAbility(COAL, true);
+
+            // Emitting cities make bubbles of 4 tokens; with "Greedy bubbles" (skill 3) 25% more.
+            List<int> bubbles = new List<int>();
+            EventManager.Instance.OnCarbonBarbleGenerate += (sender, args) => bubbles.Add(args.cityId);
+            foreach (int bonus in new[] { 0, 1 })
+            {
+                SkillMapManager.Instance.OnEquippedSkill(1, bonus == 0 ? 1 : 3);
+                bubbles.Clear();
+                for (int i = 0; i < world.GlobalTable.CO2BubbleInterval && bubbles.Count == 0; i++)
+                {
+                    Engine.RunFrames(PERIOD);
+                }
+                CO2BubbleVFX cloud = world.GetSourceNode(bubbles[0]).CO2EffectBehaviour.CO2VFX;
+                int tokens = points.DisasterPoints;
+                cloud.OnPointerClick(null);
+                Assert.Equal(tokens + world.GlobalTable.CO2BubbleToken + bonus, points.DisasterPoints);
+            }
+
+            // A cast turns the button off for Disatser_Cooldown (6) periods, 3 with "Quick hands".
+            SequenceManager.Instance.IsDisasterButtonShow = true;
+            foreach (int skill in new[] { 1, 2 })
+            {
+                SkillMapManager.Instance.OnEquippedSkill(2, skill);
+                world.ManuallyCreateBubble(101, points.MaxPoints);
+                Engine.RunFrames(1);
+                GameRun.Click("DisasterCreator/Disaster");
+                Host.ClickEarth(2);
+                Engine.RunFrames(2);
+                Button button = GameObject.Find("DisasterCreator/Disaster").GetComponent<Button>();
+                int castTime = TimeManager.Instance.gameTime;
+                while (!button.interactable)
+                {
+                    Engine.RunFrames(1);
+                }
+                Assert.Equal(skill == 1 ? 6 : 3, TimeManager.Instance.gameTime - castTime);
+            }
+
+            // A destroyed city gives a token back with "Spoils of ruin" (skill 5) only.
+            points.Increase(-points.DisasterPoints);
+            foreach (int skill in new[] { 1, 5 })
+            {
+                SkillMapManager.Instance.OnEquippedSkill(3, skill);
+                int tokens = points.DisasterPoints;
+                world.GetSourceNode(skill == 1 ? 501 : 502).ApplyDisasterDamage(1e9f, EDisasterType.HOTAIR, -1, 0);
+                Assert.Equal(tokens + (skill == 5 ? 1 : 0), points.DisasterPoints);
+            }
+        }
+
+        [Fact]
+        public void AShippingLaneExportsCarbonWithItsBonusToEachCityOfItsImportRegion()
+        {
+            GameRun.EnterScenario(GameRun.NewDataFolder());
+            GameRun.StartIn(1);
+            WorldManager world = WorldManager.Instance;
+            AbilityManager.Instance.GenerateAbility(COAL, true);
+            AbilityManager.Instance.GenerateAbility(1201, true);
+            Engine.RunFrames(PERIOD);
+
+            AbilityCollectionStatic lane = Singleton<StaticDataManager>.Instance.Get<AbilityCollectionStatic>(1201);
+            foreach (SourceNode city in world[2].sourceNodeDictionary.Values)
+            {
+                Assert.Equal(city.sourceTable.CarbonGrowthPreturn + lane.PollutionExport * (1f + lane.PollutionExportBonus), city.PollutionPoints, 4);
+            }
+        }
+
+        [Fact]
+        public void Scenario5IsWonByBuyingLanesAndTouchingTheHarbours()
+        {
+            GameRun.EnterScenario(GameRun.NewDataFolder(), EScenarioType.SCENARIO5);
+            GameRun.StartIn(1);
+            WorldManager world = WorldManager.Instance;
+            AbilityManager abilities = AbilityManager.Instance;
+            Panel_SourceBillboard billboard = UIManager.Instance.GetPanel(UIPanelType.InGame_SourceBillboard) as Panel_SourceBillboard;
+            GameRun.Click("TimeButtons/TimeFast");
+
+            // Each period: collect the coin bubbles and the harbours, and buy coal, then the
+            // region's shipping lane, region by region, as soon as they are affordable.
+            int periods = 0;
+            for (; periods < 240 && !WinLoseManager.Instance.IsWin; periods++)
+            {
+                foreach (Region region in world.GetRegionDictionary().Values)
+                {
+                    region.OnCollectCurrency();
+                }
+                foreach (HarborIcon harbour in billboard.GetHarborIconDictionary().Values)
+                {
+                    harbour.OnClickHarbor();
+                }
+                for (int id = 1; id <= 6; id++)
+                {
+                    foreach (int ability in new[] { id * 1000 + 101, id * 1000 + 201 })
+                    {
+                        if (!abilities.LearntAbilities.Contains(ability) && abilities.UnlockedAbilities.Contains(ability)
+                            && DarkForceManager.Instance.DarkForcePoints >= abilities.GetCost(ability))
+                        {
+                            abilities.GenerateAbility(ability, true);
+                        }
+                    }
+                }
+                Engine.RunFrames(FAST_PERIOD);
+            }
+            Assert.True(WinLoseManager.Instance.IsWin);
+            Assert.True(periods < 120, periods + " periods");
+        }
+
+        [Fact]
+        public void ADestroyedCityLosesItsLeoFollower()
+        {
+            GameRun.EnterScenario(GameRun.NewDataFolder(), EScenarioType.SCENARIO4);
+            GameRun.StartIn(1);
+            WorldManager_Scenario4 world4 = (WorldManager_Scenario4)WorldManager.Instance;
+            world4.PM_RecruitFollower(101, 1);
+            world4.GetSourceNode(101).ApplyDisasterDamage(1e9f, EDisasterType.HOTAIR, -1, 0);
+            Assert.DoesNotContain(101, world4.PM_LeoFollower_List[Leo_Follower_Type.CARBON_FOLLOWER].Keys);
+            Assert.DoesNotContain(101, world4.PM_LeoFollower_RecordList);
+        }
+
+        [Fact]
+        public void TouchingTheGlobeClosesAnOpenCityPopupAndAwarenessSetsTheOutline()
+        {
+            GameRun.EnterScenario(GameRun.NewDataFolder());
+            GameRun.StartIn(1);
+            SourceIcon newYork = (UIManager.Instance.GetPanel(UIPanelType.InGame_SourceBillboard) as Panel_SourceBillboard).GetSourceIcon(101);
+            GameRun.Click("City_101_Icon/IconContainer");
+            Assert.True(newYork.cityContainer.activeSelf);
+            Host.ClickEarth(3);
+            Engine.RunFrames(2);
+            Assert.False(newYork.cityContainer.activeSelf);
+
+            Region europe = WorldManager.Instance[3];
+            europe._IncreaseResearchAwareness(europe.MaxAwareness / 4f);
+            Assert.Equal(0.25f, europe.regionBoundaryList[0].GetComponent<Renderer>().material.color.a, 4);
+        }
+
+        [Fact]
+        public void ADisasterHighlightsItsBlockUntilItEnds()
+        {
+            GameRun.EnterScenario(GameRun.NewDataFolder());
+            GameRun.StartIn(1);
+            Block block = WorldManager.Instance.GetBlockDictionary()[WorldManager.Instance.GetSourceNode(301).BelongBlock];
+            DisasterManager.Instance.CreateDisaster(EDisasterType.HOTAIR, block.transform.position, 0, 1f, -1, -1, block.blockId, 1f, 1f);
+            Engine.RunFrames(2);
+            Assert.NotNull(block.GetComponent<HighlightFadeOnBlock>());
+            for (int i = 0; i < 20 && block.GetActiveDisasterListOnBlock().Count > 0; i++)
+            {
+                Engine.RunFrames(PERIOD);
+            }
+            Engine.RunFrames(PERIOD);
+            Assert.Null(block.GetComponent<HighlightFadeOnBlock>());
         }
     }
 }
