@@ -32,9 +32,7 @@ namespace Assets.Script.UI
         }
 
         /// <summary>
-        /// Places the marker over the harbour. The visible cone around the camera axis shrinks
-        /// from 82 degrees at the narrowest field of view to 67 at the widest, and the marker
-        /// shrinks from 1 to 0.5 as the camera zooms out.
+        /// Pays the harbour's stock as dark-force points.
         /// </summary>
         public void OnClickHarbor()
         {
@@ -43,6 +41,11 @@ namespace Assets.Script.UI
             harbor.currencyNotCollect = 0f;
         }
 
+        /// <summary>
+        /// Places the marker over the harbour. The visible cone around the camera axis shrinks
+        /// from 82 degrees at the narrowest field of view to 67 at the widest, and the marker
+        /// shrinks from 1 to 0.5 as the camera zooms out.
+        /// </summary>
         public void UpdateHarborIcon()
         {
             CameraControl cameraControl = CameraControl.Instance;
