@@ -12,6 +12,9 @@ namespace Assets.Script.Data
         public byte B1002 { get; set; }
         public byte B1003 { get; set; }
         public byte B1004 { get; set; }
+        public byte B1005 { get; set; }
+        public byte B1006 { get; set; }
+        public byte B1007 { get; set; }
         public byte B1051 { get; set; }
         public byte B2051 { get; set; }
         public byte B6051 { get; set; }
@@ -22,6 +25,9 @@ namespace Assets.Script.Data
             B1002 = csvReader.GetByte("B1002", nLineNumber);
             B1003 = csvReader.GetByte("B1003", nLineNumber);
             B1004 = csvReader.GetByte("B1004", nLineNumber);
+            B1005 = csvReader.GetByte("B1005", nLineNumber);
+            B1006 = csvReader.GetByte("B1006", nLineNumber);
+            B1007 = csvReader.GetByte("B1007", nLineNumber);
             B1051 = csvReader.GetByte("B1051", nLineNumber);
             B2051 = csvReader.GetByte("B2051", nLineNumber);
             B6051 = csvReader.GetByte("B6051", nLineNumber);

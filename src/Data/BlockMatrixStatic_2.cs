@@ -13,6 +13,9 @@ namespace Assets.Script.Data
         public byte B2002 { get; set; }
         public byte B2003 { get; set; }
         public byte B2004 { get; set; }
+        public byte B2005 { get; set; }
+        public byte B2006 { get; set; }
+        public byte B2007 { get; set; }
         public byte B2051 { get; set; }
         public byte B3051 { get; set; }
 
@@ -23,6 +26,9 @@ namespace Assets.Script.Data
             B2002 = csvReader.GetByte("B2002", nLineNumber);
             B2003 = csvReader.GetByte("B2003", nLineNumber);
             B2004 = csvReader.GetByte("B2004", nLineNumber);
+            B2005 = csvReader.GetByte("B2005", nLineNumber);
+            B2006 = csvReader.GetByte("B2006", nLineNumber);
+            B2007 = csvReader.GetByte("B2007", nLineNumber);
             B2051 = csvReader.GetByte("B2051", nLineNumber);
             B3051 = csvReader.GetByte("B3051", nLineNumber);
         }

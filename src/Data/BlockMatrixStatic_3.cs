@@ -13,6 +13,12 @@ namespace Assets.Script.Data
         public byte B3002 { get; set; }
         public byte B3003 { get; set; }
         public byte B3004 { get; set; }
+        public byte B3005 { get; set; }
+        public byte B3006 { get; set; }
+        public byte B3007 { get; set; }
+        public byte B3008 { get; set; }
+        public byte B3009 { get; set; }
+        public byte B3010 { get; set; }
         public byte B3051 { get; set; }
         public byte B4051 { get; set; }
 
@@ -23,6 +29,12 @@ namespace Assets.Script.Data
             B3002 = csvReader.GetByte("B3002", nLineNumber);
             B3003 = csvReader.GetByte("B3003", nLineNumber);
             B3004 = csvReader.GetByte("B3004", nLineNumber);
+            B3005 = csvReader.GetByte("B3005", nLineNumber);
+            B3006 = csvReader.GetByte("B3006", nLineNumber);
+            B3007 = csvReader.GetByte("B3007", nLineNumber);
+            B3008 = csvReader.GetByte("B3008", nLineNumber);
+            B3009 = csvReader.GetByte("B3009", nLineNumber);
+            B3010 = csvReader.GetByte("B3010", nLineNumber);
             B3051 = csvReader.GetByte("B3051", nLineNumber);
             B4051 = csvReader.GetByte("B4051", nLineNumber);
         }

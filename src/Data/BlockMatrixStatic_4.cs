@@ -13,6 +13,9 @@ namespace Assets.Script.Data
         public byte B4002 { get; set; }
         public byte B4003 { get; set; }
         public byte B4004 { get; set; }
+        public byte B4005 { get; set; }
+        public byte B4006 { get; set; }
+        public byte B4007 { get; set; }
         public byte B4051 { get; set; }
         public byte B5051 { get; set; }
 
@@ -23,6 +26,9 @@ namespace Assets.Script.Data
             B4002 = csvReader.GetByte("B4002", nLineNumber);
             B4003 = csvReader.GetByte("B4003", nLineNumber);
             B4004 = csvReader.GetByte("B4004", nLineNumber);
+            B4005 = csvReader.GetByte("B4005", nLineNumber);
+            B4006 = csvReader.GetByte("B4006", nLineNumber);
+            B4007 = csvReader.GetByte("B4007", nLineNumber);
             B4051 = csvReader.GetByte("B4051", nLineNumber);
             B5051 = csvReader.GetByte("B5051", nLineNumber);
         }

@@ -13,6 +13,11 @@ namespace Assets.Script.Data
         public byte B5002 { get; set; }
         public byte B5003 { get; set; }
         public byte B5004 { get; set; }
+        public byte B5005 { get; set; }
+        public byte B5006 { get; set; }
+        public byte B5007 { get; set; }
+        public byte B5008 { get; set; }
+        public byte B5009 { get; set; }
         public byte B5051 { get; set; }
         public byte B6051 { get; set; }
 
@@ -23,6 +28,11 @@ namespace Assets.Script.Data
             B5002 = csvReader.GetByte("B5002", nLineNumber);
             B5003 = csvReader.GetByte("B5003", nLineNumber);
             B5004 = csvReader.GetByte("B5004", nLineNumber);
+            B5005 = csvReader.GetByte("B5005", nLineNumber);
+            B5006 = csvReader.GetByte("B5006", nLineNumber);
+            B5007 = csvReader.GetByte("B5007", nLineNumber);
+            B5008 = csvReader.GetByte("B5008", nLineNumber);
+            B5009 = csvReader.GetByte("B5009", nLineNumber);
             B5051 = csvReader.GetByte("B5051", nLineNumber);
             B6051 = csvReader.GetByte("B6051", nLineNumber);
         }

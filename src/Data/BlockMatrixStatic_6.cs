@@ -14,6 +14,7 @@ namespace Assets.Script.Data
         public byte B6002 { get; set; }
         public byte B6003 { get; set; }
         public byte B6004 { get; set; }
+        public byte B6005 { get; set; }
         public byte B6051 { get; set; }
 
         public void Read(CsvReaderAdapter csvReader, int nLineNumber)
@@ -24,6 +25,7 @@ namespace Assets.Script.Data
             B6002 = csvReader.GetByte("B6002", nLineNumber);
             B6003 = csvReader.GetByte("B6003", nLineNumber);
             B6004 = csvReader.GetByte("B6004", nLineNumber);
+            B6005 = csvReader.GetByte("B6005", nLineNumber);
             B6051 = csvReader.GetByte("B6051", nLineNumber);
         }
     }

@@ -43,12 +43,12 @@ namespace Program.Tests
 
             WorldManager world = WorldManager.Instance;
             Assert.Equal(6, world.GetRegionDictionary().Count);
-            Assert.Equal(12, world.GetTotalCityCount());
-            Assert.Equal(30, world.GetBlockDictionary().Count);
+            Assert.Equal(33, world.GetTotalCityCount());
+            Assert.Equal(51, world.GetBlockDictionary().Count);
             // Six shipping lanes, each a trade line with a harbour at both ends.
             Assert.Equal(6, world.GetRegionLinkLineDic().Count);
             Assert.Equal(12, world.harborDatas.Count);
-            Assert.Equal(new[] { 101, 102 }, world[1].sourceNodeDictionary.Keys);
+            Assert.Equal(new[] { 101, 102, 103, 104, 105 }, world[1].sourceNodeDictionary.Keys);
             GlobalTableStatic global = world.GlobalTable;
             Assert.Equal(global.InitialTempature + global.InitialPlusTemperature, world.WorldTemperature, 3);
 
@@ -277,13 +277,13 @@ namespace Program.Tests
             Panel_Info info = UIManager.Instance.GetPanel(UIPanelType.InGame_Info) as Panel_Info;
             Assert.True(info.gameObject.activeSelf);
             Assert.Equal(TimeManager.EGameState.GAME_PAUSE, TimeManager.Instance.GetGameState());
-            Assert.Equal("2", ShownText(info, "Pages/Content/Page3/CityCount"));
+            Assert.Equal("5", ShownText(info, "Pages/Content/Page3/CityCount"));
             Assert.Equal("New York", ShownText(info, "Pages/Content/Page3/Cities/CityCard_0/CityName"));
             Assert.Equal("100%", ShownText(info, "Pages/Content/Page2/Items/Population/Value"));
 
             GameRun.Click("Tabs/Tab_0");
             Assert.True(info.isWorld);
-            Assert.Equal("12", ShownText(info, "Pages/Content/Page3/CityCount"));
+            Assert.Equal("33", ShownText(info, "Pages/Content/Page3/CityCount"));
             // The chart history: the start and one sample a period.
             Assert.Equal(3, WorldManager.Instance.WorldDataDic.Count);
 
