@@ -292,6 +292,23 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void ARegionsNameTurnsRedInTheWorldListOnceAllItsCitiesFall()
+        {
+            GameRun.EnterScenario(GameRun.NewDataFolder());
+            GameRun.StartIn(1);
+            foreach (SourceNode city in WorldManager.Instance[3].sourceNodeDictionary.Values)
+            {
+                city.ApplyDisasterDamage(city.CityHealthPoint, EDisasterType.HOTAIR, -1, 0);
+            }
+
+            GameRun.Click("RightContainer/Info");
+            GameRun.Click("Tabs/Tab_0");
+            Panel_Info info = UIManager.Instance.GetPanel(UIPanelType.InGame_Info) as Panel_Info;
+            Assert.Equal(Color.red, info.transform.Find("Pages/Content/Page3/Regions/Region_3/CityName").GetComponent<Text>().color);
+            Assert.Equal(Color.white, info.transform.Find("Pages/Content/Page3/Regions/Region_1/CityName").GetComponent<Text>().color);
+        }
+
+        [Fact]
         public void J27_DestroyingEveryCityWinsAndScenarioSelectGivesTheRedPlanets()
         {
             GameRun.EnterScenario(GameRun.NewDataFolder());
