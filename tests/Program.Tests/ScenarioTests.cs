@@ -267,6 +267,22 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void ReleaseFromTheStartingCameraCastsOnTheBlockAtTheScreenCentre()
+        {
+            GameRun.EnterScenario(GameRun.NewDataFolder());
+            GameRun.StartIn(1);
+            SequenceManager.Instance.IsDisasterButtonShow = true;
+            WorldManager.Instance.ManuallyCreateBubble(101, DisasterManager.Instance.disasterPointManager.MaxPoints);
+            Engine.RunFrames(1);
+            GameRun.Click("DisasterCreator/Disaster");
+
+            // The screen centre faces North America's middle block, where Los Angeles stands.
+            GameRun.Click("Casting/Release");
+            Assert.Equal(TimeManager.EGameState.GAME_ON, TimeManager.Instance.GetGameState());
+            Assert.Contains(DisasterManager.Instance.activeDisasterList, d => d.affectBlock != null && d.affectBlock.blockId == 1005);
+        }
+
+        [Fact]
         public void J26_TheInfoScreenPausesAndShowsRegionAndWorldFigures()
         {
             GameRun.EnterScenario(GameRun.NewDataFolder());
