@@ -35,7 +35,7 @@ namespace Example
             Engine.RunFrames(1, FRAME);
             Show();
             Console.WriteLine("commands: show | click <button> [n] | wait <seconds> | earth <region> [block or city] | swipe <object> <dx> [dy] | back | pause | resume | quit");
-            Console.WriteLine("graphs' part: news big <id> [tutorial step] [reaction code] | news small <id> | news ticker <id> | leo appear|goto <city> | leo hide | pm <PM_ member without PM_> [values]");
+            Console.WriteLine("graphs' part: news big <id> [tutorial step] [reaction code] | news small <id> | news ticker <id> | leo appear|goto <city> | leo hide | pm <PM_ member without PM_> [values] | bubble <city> <tokens>");
             string line;
             while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
             {
@@ -47,6 +47,11 @@ namespace Example
                 Console.WriteLine("> " + line.Trim());
                 string arg = words.Length > 1 ? words[1] : string.Empty;
                 string[] parts = arg.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                if ((words[0] == "news" || words[0] == "leo" || words[0] == "pm" || words[0] == "bubble") && WorldManager.Instance == null)
+                {
+                    Console.WriteLine("not in a scenario");
+                    continue;
+                }
                 switch (words[0])
                 {
                     case "show":
@@ -74,7 +79,6 @@ namespace Example
                         break;
                     case "swipe":
                         Swipe(parts[0], float.Parse(parts[1], CultureInfo.InvariantCulture), parts.Length > 2 ? float.Parse(parts[2], CultureInfo.InvariantCulture) : 0f);
-                        Engine.RunFrames(30, FRAME);
                         Show();
                         break;
                     case "news":
@@ -137,7 +141,8 @@ namespace Example
 
         /// <summary>
         /// Drags the shown object whose path ends with the name by dx, dy over five frames:
-        /// begin-drag, drag, end-drag, as a finger does.
+        /// begin-drag, drag, end-drag, as a finger does, then prints where a scroll view's content
+        /// has settled.
         /// </summary>
         private static void Swipe(string name, float dx, float dy)
         {
@@ -156,6 +161,9 @@ namespace Example
                     Engine.RunFrames(1, FRAME);
                 }
                 ExecuteEvents.Execute(t.gameObject, data, ExecuteEvents.endDragHandler);
+                Engine.RunFrames(30, FRAME);
+                ScrollRect scroll = t.GetComponent<ScrollRect>();
+                if (scroll != null) Console.WriteLine("content at " + scroll.content.anchoredPosition);
                 return;
             }
             Console.WriteLine("no object " + name);
