@@ -321,7 +321,7 @@ namespace Program.Tests
             DisasterPointManager points = DisasterManager.Instance.disasterPointManager;
             AbilityManager.Instance.GenerateAbility(COAL, true);
 
-            // Emitting cities make bubbles of 4 tokens; with "Greedy bubbles" (skill 3) 25% more.
+            // Emitting cities make bubbles of CO2_Bubble_Token tokens; with "Greedy bubbles" (skill 3) 25% more, rounded up.
             List<int> bubbles = new List<int>();
             EventManager.Instance.OnCarbonBarbleGenerate += (sender, args) => bubbles.Add(args.cityId);
             foreach (int bonus in new[] { 0, 1 })
