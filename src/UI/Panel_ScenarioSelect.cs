@@ -133,9 +133,9 @@ namespace Assets.Script.UI
                 scenarioButton.transform.FindChild("LockSample").gameObject.SetActive(!bIsUnLocked);
                 scenarioButton.transform.FindChild("Image_bg").gameObject.SetActive(bIsUnLocked);
                 scenarioButton.transform.FindChild("Text_Description").gameObject.SetActive(bIsUnLocked);
-                // Adds a new listener on every show without removing earlier ones, so each show
-                // adds one more call to OnClickUnLockBtn for the same click; the lambda captures
-                // the per-iteration eScenarioType, so each button passes its own scenario.
+                // Replaces the listener of the last show, so a click calls OnClickUnLockBtn once; the
+                // lambda captures the per-iteration eScenarioType, so each button passes its own scenario.
+                scenarioButton.transform.FindChild("LockSample/Btn_UnlockNow").GetComponent<Button>().onClick.RemoveAllListeners();
                 scenarioButton.transform.FindChild("LockSample/Btn_UnlockNow").GetComponent<Button>().onClick.AddListener(() => OnClickUnLockBtn(eScenarioType));
 
                 ScenarioOpenItem item = Plugin.Utilities.Singleton<ScenarioOpenConfig>.Instance.GetItem(i);
@@ -338,7 +338,7 @@ namespace Assets.Script.UI
                 Text text2 = UnLockPopup.transform.FindChild("Text_title").GetComponent<Text>();
                 text2.text = scenarioButton.transform.FindChild("Text_title").GetComponent<Text>().text;
 
-                text2 = UnLockPopupConsumeBtn.transform.GetComponentInChildren<Text>();
+                text2 = UnLockPopupConsumeBtn.transform.GetComponentInChildren<Text>(true);
                 text2.text = nConsume.ToString();
                 UnLockPopupConsumeBtn.gameObject.SetActive(true);
                 UnLockPopupShopBtn.gameObject.SetActive(false);
@@ -353,7 +353,7 @@ namespace Assets.Script.UI
                 Text text2 = UnLockPopup.transform.FindChild("Text_title").GetComponent<Text>();
                 text2.text = scenarioButton.transform.FindChild("Text_title").GetComponent<Text>().text;
 
-                text2 = UnLockPopupConsumeBtn.transform.GetComponentInChildren<Text>();
+                text2 = UnLockPopupConsumeBtn.transform.GetComponentInChildren<Text>(true);
                 string strText = LocalizationManager.Instance.GetText("LOC_IAP_Purchase_Page_Btn_Goto");
                 text2.text = strText;
                 UnLockPopupConsumeBtn.gameObject.SetActive(false);

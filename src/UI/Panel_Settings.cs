@@ -81,7 +81,8 @@ namespace Assets.Script.UI
       txt_fb.text = GameSettings.Instance.IsFacebookConnected ? LocalizationManager.Instance.GetText("LOC_Facebook_Btn_Disconnect") : LocalizationManager.Instance.GetText("LOC_Facebook_Btn_Connect");
       txt_fb_ingame.text = GameSettings.Instance.IsFacebookConnected ? LocalizationManager.Instance.GetText("LOC_Facebook_Btn_Disconnect") : LocalizationManager.Instance.GetText("LOC_Facebook_Btn_Connect");
       txt_quality.text = !GlobalSettings.Instance.IsUseHighQuality ? LocalizationManager.Instance.GetText("LOC_Setting_GraphicLow") : LocalizationManager.Instance.GetText("LOC_Setting_GraphicHigh");
-      // Runs on every show, so each reopen adds one more listener to the same button.
+      // Replaces the listener of the last show, so a click opens the language list once.
+      _btnLanguageSetting.onClick.RemoveAllListeners();
       _btnLanguageSetting.onClick.AddListener(OnClickBtnLanguage);
       // Languages without a case here keep whatever label text_language already had.
       switch (LocalizationManager.Instance.LocalizationLanguage)

@@ -202,6 +202,11 @@ namespace Program.Tests
             Assert.False(select.UnLockPopupConsumeBtn.gameObject.activeSelf);
             Assert.Equal(4, ScenarioManager.Instance.CurrentRedPlanetsNum);
             Assert.False(ScenarioManager.Instance.ScenarioPassRecord.ContainsKey(EScenarioType.SCENARIO4));
+
+            // After Cancel, with the consume button hidden, another unlock offers the shop again.
+            GameRun.Click("UnLockPopup/PopupCancelBtn");
+            GameRun.Click("Scenario_5/LockSample/Btn_UnlockNow");
+            Assert.True(select.UnLockPopupShopBtn.gameObject.activeSelf);
         }
 
         [Fact]
