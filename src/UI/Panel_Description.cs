@@ -8,9 +8,9 @@ using UnityEngine.UI;
 namespace Assets.Script.UI
 {
     /// <summary>
-    /// Description pop-up of the selected region: its name and what its carbon, awareness and
-    /// profit are like. The HUD's own pop-outs close when it opens, and the globe's marker
-    /// pop-ups close it when they open.
+    /// Description pop-up of the selected region, or of a clicked city's region: its name and
+    /// what its carbon, awareness and profit are like. The HUD's own pop-outs close when it
+    /// opens, and the globe's marker pop-ups close it when they open.
     /// </summary>
     public class Panel_Description : UIPanelBase
     {
@@ -36,7 +36,15 @@ namespace Assets.Script.UI
             {
                 hud.DeactiveDescriptionPanel();
             }
-            RegionTableStatic region = Singleton<StaticDataManager>.Instance.Get<RegionTableStatic>(WorldManager.Instance.GetCurrentSelectRegion());
+            ShowRegion(WorldManager.Instance.GetCurrentSelectRegion());
+        }
+
+        /// <summary>
+        /// Shows the region's name and overviews; a city's popup shows its own region.
+        /// </summary>
+        public void ShowRegion(int regionId)
+        {
+            RegionTableStatic region = Singleton<StaticDataManager>.Instance.Get<RegionTableStatic>(regionId);
             bool hasRegion = region != null;
             titleText.text = hasRegion ? LocalizationManager.Instance.GetText(region.LocName) : string.Empty;
             carbonText.text = hasRegion ? LocalizationManager.Instance.GetText(region.LocCarbonoverview) : string.Empty;

@@ -335,6 +335,7 @@ namespace Assets.Script.UI
         private void ShowCityPopup()
         {
             UIManager.Instance.ShowPanel(UIPanelType.PopUp_Description);
+            (UIManager.Instance.GetPanel(UIPanelType.PopUp_Description) as Panel_Description).ShowRegion(source.GetBelongRegionId());
 
             Panel_InGameHUD panelInGame = UIManager.Instance.GetPanel(UIPanelType.InGame_HUD) as Panel_InGameHUD;
             if (panelInGame != null)

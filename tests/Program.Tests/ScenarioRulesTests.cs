@@ -160,9 +160,13 @@ namespace Program.Tests
 
             Panel_SourceBillboard billboard = UIManager.Instance.GetPanel(UIPanelType.InGame_SourceBillboard) as Panel_SourceBillboard;
             SourceIcon newYork = billboard.GetSourceIcon(101);
+            // With South America selected, the popup's description is of the city's own region.
+            Host.ClickEarth(2);
+            Engine.RunFrames(2);
             GameRun.Click("City_101_Icon/IconContainer");
             Assert.True(newYork.cityContainer.activeSelf);
             Assert.Equal("New York", newYork.cityNameText.text);
+            Assert.Equal("North America", (UIManager.Instance.GetPanel(UIPanelType.PopUp_Description) as Panel_Description).titleText.text);
             GameRun.Click("City_101_Icon/IconContainer");
             Assert.False(newYork.cityContainer.activeSelf);
 
