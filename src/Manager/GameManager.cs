@@ -285,8 +285,6 @@ namespace Assets.Script.Manager
                     break;
                 case EScenarioType.SCENARIO4:
                     WorldManager_Scenario4 scenario4 = (WorldManager_Scenario4)world;
-                    scenario4.SpecialGovernmentActionId = 201;
-                    scenario4.SpecialRegionRequirementId = 301;
                     scenario4.carbonModifier = 1f;
                     scenario4.carbonModifier_Bad = 0.5f;
                     scenario4.awarenessModifier = 1f;

@@ -1033,12 +1033,12 @@ namespace Assets.Script.Manager
 						targetReaction.holdCityId = node;
 					}
 					
-					// The fallback copies the first reaction of SpecialGovernmentActionId and
+					// The fallback copies the first reaction of the region's own type and
 					// points it at the follower's own region.
 					if(targetReaction == null)
 					{
 						targetReaction = new WorldReactionData();
-						targetReaction.initializeStaticProperty(WorldManager.Instance.reactionDictionaryByType[SpecialGovernmentActionId][0]);
+						targetReaction.initializeStaticProperty(WorldManager.Instance.reactionDictionaryByType[specialReactionTemplate][0]);
 						targetReaction.affectRegionId = regionId;
 						targetReaction.holdCityId = node;
 					}
@@ -1149,7 +1149,7 @@ namespace Assets.Script.Manager
 					if(targetReaction == null)
 					{
 						targetReaction = new WorldReactionData();
-						targetReaction.initializeStaticProperty(WorldManager.Instance.reactionDictionaryByType[SpecialRegionRequirementId][0]);
+						targetReaction.initializeStaticProperty(WorldManager.Instance.reactionDictionaryByType[specialReactionTemplate][0]);
 						targetReaction.affectRegionId = regionId;
 						targetReaction.holdCityId = node;
 					}

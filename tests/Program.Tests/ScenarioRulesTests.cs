@@ -119,6 +119,20 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void Scenario4ASpecialFollowerWithoutACandidateFallsBackOnItsRegionsOwnAction()
+        {
+            GameRun.EnterScenario(GameRun.NewDataFolder(), EScenarioType.SCENARIO4);
+            GameRun.StartIn(1);
+            WorldManager_Scenario4 world4 = (WorldManager_Scenario4)WorldManager.Instance;
+            // Europe is not aware enough for its own actions, so London's follower takes the fallback.
+            world4.PM_RecruitFollower(301, Leo_Follower_Type.SPECIAL_FOLLOWER);
+            world4.PM_ExecuteSpecialFollower();
+            WorldReactionData action = world4.activeReactionList.Find(r => r.holdCityId == 301);
+            Assert.Equal(203, action.Id);
+            Assert.Equal(new[] { 3101, 3102 }, action.modifyAblities);
+        }
+
+        [Fact]
         public void J24_QueuedNewsShowsAsPopupSmallNewsAndTickerAndACopLandsInTheLists()
         {
             GameRun.EnterScenario(GameRun.NewDataFolder());
