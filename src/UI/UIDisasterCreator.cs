@@ -177,6 +177,8 @@ namespace Assets.Script.UI
             if (_precastEffect != null)
             {
                 _precastEffect.DestroyManual();
+                // Its Update would reopen the HUD's preview before the destroy at the frame's end.
+                _precastEffect.enabled = false;
                 Destroy(_precastEffect.gameObject);
                 _precastEffect = null;
             }

@@ -323,6 +323,8 @@ namespace Program.Tests
             Host.ClickEarth(2);
             Engine.RunFrames(2);
             Assert.False(ring.gameObject.activeSelf);
+            Panel_InGameHUD hud = UIManager.Instance.GetPanel(UIPanelType.InGame_HUD) as Panel_InGameHUD;
+            Assert.DoesNotContain("(+", hud.temperatureText.text);
         }
     }
 }
