@@ -1,3 +1,7 @@
+using System;
+using System.Collections.Generic;
+using Assets.Script.SaveLoad;
+using Assets.Script.Utilities;
 using UnityEngine;
 
 namespace Assets.Script.Data
@@ -25,6 +29,29 @@ namespace Assets.Script.Data
             _profitLeft = profitTotal;
             _awarenessOneTurn = awarenessOneTurn;
             _awarenessLeft = awarenessTotal;
+        }
+
+        /// <summary>
+        /// Takes back what Serialize saved.
+        /// </summary>
+        public CurrencyAwarenessData(CWDictionary<string, object> data)
+            : this(Convert.ToInt32(data["id"]), Convert.ToSingle(data["profitOneTurn"]), Convert.ToSingle(data["profitLeft"]),
+                Convert.ToSingle(data["awarenessOneTurn"]), Convert.ToSingle(data["awarenessLeft"]))
+        {
+        }
+
+        /// <summary>
+        /// What is left to pay, for the save.
+        /// </summary>
+        public Dictionary<string, object> Serialize(SerializationContext context)
+        {
+            Dictionary<string, object> data = new Dictionary<string, object>();
+            data["id"] = id;
+            data["profitOneTurn"] = _profitOneTurn;
+            data["profitLeft"] = _profitLeft;
+            data["awarenessOneTurn"] = _awarenessOneTurn;
+            data["awarenessLeft"] = _awarenessLeft;
+            return data;
         }
 
         /// <summary>

@@ -30,7 +30,8 @@ namespace Assets.Script.Data
             COMBOPROFIT,
             COMBOCARBON,
             SHELTERCITIES,
-            SOURCES
+            SOURCES,
+            CURRENCYAWARENESS
         }
 
         #region Model parts
@@ -597,12 +598,12 @@ namespace Assets.Script.Data
                 sources.Add(kv);
             }
             data[T(SaveLoadItem.SOURCES)] = sources;
+            data[T(SaveLoadItem.CURRENCYAWARENESS)] = currencyAwarenessDatas.ConvertAll(pay => pay.Serialize(context));
             return data;
         }
 
         /// <summary>
-        /// Restores the figures and the cities. The pay-out of abilities still running is not in
-        /// the save, so it does not come back.
+        /// Restores the figures, the cities and the pay-out of abilities still running.
         /// </summary>
         public void Deserialize(SerializationContext context, CWDictionary<string, object> data)
         {
@@ -622,6 +623,9 @@ namespace Assets.Script.Data
                 comboCarbonlist.Add(Convert.ToSingle(value));
             foreach (object value in data[T(SaveLoadItem.SHELTERCITIES)] as List<object> ?? new List<object>())
                 NewShelterCityList.Add(Convert.ToInt32(value));
+            currencyAwarenessDatas.Clear();
+            foreach (object value in data[T(SaveLoadItem.CURRENCYAWARENESS)] as List<object> ?? new List<object>())
+                currencyAwarenessDatas.Add(new CurrencyAwarenessData(new CWDictionary<string, object>(value as Dictionary<string, object>)));
             foreach (object item in data[T(SaveLoadItem.SOURCES)] as List<object> ?? new List<object>())
             {
                 Dictionary<string, object> kv = item as Dictionary<string, object>;

@@ -1,9 +1,11 @@
+using System;
 using System.Collections.Generic;
 using Assets.Script.Data;
 using Assets.Script.Manager.General;
 using Assets.Script.Plugin.Models;
 using Assets.Script.Plugin.StaticSync;
 using Assets.Script.Plugin.Utilities;
+using Assets.Script.SaveLoad;
 using Assets.Script.Skill;
 using Assets.Script.Skill.DisasterFactory;
 using Assets.Script.UI;
@@ -18,7 +20,7 @@ namespace Assets.Script.Manager
     /// figures of the tables (lifetime, damage, spread) for the current phase. It also holds the
     /// storm tracks over the sea, the disaster tokens and the war (human conflict) rules.
     /// </summary>
-    public class DisasterManager : MonoBehaviour
+    public class DisasterManager : MonoBehaviour, ISerializableData
     {
         /// <summary>
         /// What the precast preview shows on a block for a disaster type.
@@ -483,6 +485,49 @@ namespace Assets.Script.Manager
         public int GetWarTriggerCost()
         {
             return SkillMapManager.Instance.IsWarCostRemoved() ? 0 : warTriggerCost;
+        }
+        #endregion
+
+        #region Save and load
+        private enum SaveLoadItem
+        {
+            TOKENS,
+            LASTUNIQUEID,
+            DISASTERS
+        }
+
+        private string T(SaveLoadItem item)
+        {
+            return ((int)item).ToString();
+        }
+
+        /// <summary>
+        /// The disaster tokens, the id count and each live disaster.
+        /// </summary>
+        public Dictionary<string, object> Serialize(SerializationContext context)
+        {
+            Dictionary<string, object> data = new Dictionary<string, object>();
+            data[T(SaveLoadItem.TOKENS)] = disasterPointManager.DisasterPoints;
+            data[T(SaveLoadItem.LASTUNIQUEID)] = _lastUniqueId;
+            data[T(SaveLoadItem.DISASTERS)] = activeDisasterList.ConvertAll(disaster => disaster.Serialize(context));
+            return data;
+        }
+
+        /// <summary>
+        /// Gives the tokens back and makes each saved disaster again through the factory of its
+        /// type, where it stood, without starting its chain over.
+        /// </summary>
+        public void Deserialize(SerializationContext context, CWDictionary<string, object> data)
+        {
+            disasterPointManager.Increase(Convert.ToInt32(data[T(SaveLoadItem.TOKENS)]));
+            _lastUniqueId = Convert.ToInt32(data[T(SaveLoadItem.LASTUNIQUEID)]);
+            foreach (object item in data[T(SaveLoadItem.DISASTERS)] as List<object> ?? new List<object>())
+            {
+                CWDictionary<string, object> saved = new CWDictionary<string, object>(item as Dictionary<string, object>);
+                DisasterBase disaster = _factoryDictionary[(EDisasterType)Convert.ToInt32(saved["type"])].OnCreateDisaster(Convert.ToInt32(saved["createStage"]), Vector3.zero, Vector3.up);
+                disaster.Deserialize(context, saved);
+                activeDisasterList.Add(disaster);
+            }
         }
         #endregion
     }

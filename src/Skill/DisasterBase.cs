@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Assets.Script.Cameras;
 using Assets.Script.Data;
@@ -6,6 +7,8 @@ using Assets.Script.Manager;
 using Assets.Script.Plugin.Models;
 using Assets.Script.Plugin.StaticSync;
 using Assets.Script.Plugin.Utilities;
+using Assets.Script.SaveLoad;
+using Assets.Script.Utilities;
 using UnityEngine;
 
 namespace Assets.Script.Skill
@@ -323,6 +326,88 @@ namespace Assets.Script.Skill
             for (int i = 0; i < additionalEffects.Length; i++)
             {
                 additionalEffects[i].SetActive(isOn);
+            }
+        }
+        #endregion
+
+        #region Save and load
+        /// <summary>
+        /// What a continued game needs to make it again: type, stage, chain, spread, lifetime,
+        /// place, the blocks it has reached and the track ahead.
+        /// </summary>
+        public Dictionary<string, object> Serialize(SerializationContext context)
+        {
+            Dictionary<string, object> data = new Dictionary<string, object>();
+            data["type"] = (int)type;
+            data["createStage"] = createStage;
+            data["uniqueId"] = UniqueId;
+            data["sequenceId"] = SequenceId;
+            data["influencedSourceId"] = InfluencedSourceId;
+            data["block"] = affectBlock.blockId;
+            data["triggerInBlock"] = (int)TriggerInBlockDisasterType;
+            data["spreadRange"] = spreadRange;
+            data["spreadReduce"] = spreadReduce;
+            data["spreadDelay"] = SpreadDelay;
+            data["scale"] = ScaleIncreaseOnSpread;
+            data["damage"] = DamageIncreaseOnSpread;
+            data["initialLifeTime"] = InitialLifeTime;
+            data["lifeTime"] = _lifeTime;
+            data["affectedBlocks"] = new List<int>(_affectedBlockIds);
+            data["position"] = new List<float> { transform.position.x, transform.position.y, transform.position.z };
+            data["rotation"] = new List<float> { transform.rotation.x, transform.rotation.y, transform.rotation.z, transform.rotation.w };
+            List<object> track = new List<object>();
+            foreach (Vector3 point in _controller == null ? new List<Vector3>() : _controller.GetPath())
+            {
+                track.Add(new List<float> { point.x, point.y, point.z });
+            }
+            data["track"] = track;
+            return data;
+        }
+
+        /// <summary>
+        /// Takes back what Serialize saved on a disaster its factory made again: it is listed on
+        /// its block and the cities it reached, and the blocks it reached do not start their chain
+        /// again.
+        /// </summary>
+        public void Deserialize(SerializationContext context, CWDictionary<string, object> data)
+        {
+            UniqueId = Convert.ToInt32(data["uniqueId"]);
+            SequenceId = Convert.ToInt32(data["sequenceId"]);
+            InfluencedSourceId = Convert.ToInt32(data["influencedSourceId"]);
+            affectBlock = WorldManager.Instance.GetBlockDictionary()[Convert.ToInt32(data["block"])];
+            TriggerInBlockDisasterType = (EDisasterType)Convert.ToInt32(data["triggerInBlock"]);
+            spreadRange = Convert.ToInt32(data["spreadRange"]);
+            spreadReduce = Convert.ToSingle(data["spreadReduce"]);
+            SpreadDelay = Convert.ToInt32(data["spreadDelay"]);
+            ScaleIncreaseOnSpread = Convert.ToSingle(data["scale"]);
+            DamageIncreaseOnSpread = Convert.ToSingle(data["damage"]);
+            InitialLifeTime = Convert.ToInt32(data["initialLifeTime"]);
+            _lifeTime = Convert.ToInt32(data["lifeTime"]);
+            List<object> position = data["position"] as List<object>;
+            List<object> rotation = data["rotation"] as List<object>;
+            transform.position = new Vector3(Convert.ToSingle(position[0]), Convert.ToSingle(position[1]), Convert.ToSingle(position[2]));
+            transform.rotation = new Quaternion(Convert.ToSingle(rotation[0]), Convert.ToSingle(rotation[1]), Convert.ToSingle(rotation[2]), Convert.ToSingle(rotation[3]));
+            transform.localScale = Vector3.one * ScaleIncreaseOnSpread;
+
+            affectBlock.InsertActiveDisasterInList(UniqueId);
+            foreach (object id in data["affectedBlocks"] as List<object>)
+            {
+                _affectedBlockIds.Add(Convert.ToInt32(id));
+                SourceNode source = _GetCity(Convert.ToInt32(id));
+                if (source != null && !source.GetIsDestroyed() && !source.CityDisasterList.Contains(UniqueId))
+                {
+                    source.CityDisasterList.Add(UniqueId);
+                }
+            }
+            List<Vector3> track = new List<Vector3>();
+            foreach (object item in data["track"] as List<object>)
+            {
+                List<object> point = item as List<object>;
+                track.Add(new Vector3(Convert.ToSingle(point[0]), Convert.ToSingle(point[1]), Convert.ToSingle(point[2])));
+            }
+            if (track.Count > 0)
+            {
+                GetDisasterController().Move(this, transform.position, track);
             }
         }
         #endregion

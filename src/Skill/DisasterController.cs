@@ -21,6 +21,14 @@ namespace Assets.Script.Skill
         }
 
         /// <summary>
+        /// The track points still ahead.
+        /// </summary>
+        public List<Vector3> GetPath()
+        {
+            return new List<Vector3>(_path);
+        }
+
+        /// <summary>
         /// Moves to the next track point, if any is left.
         /// </summary>
         public void Step(DisasterBase disaster)

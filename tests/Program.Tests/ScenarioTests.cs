@@ -326,6 +326,18 @@ namespace Program.Tests
             GameRun.StartIn(1);
             AbilityManager.Instance.GenerateAbility(COAL, true);
             Engine.RunFrames(2 * PERIOD);
+            // A cast disaster runs, and two tokens wait for the next.
+            SequenceManager.Instance.IsDisasterButtonShow = true;
+            WorldManager.Instance.ManuallyCreateBubble(101, DisasterManager.Instance.disasterPointManager.MaxPoints);
+            Engine.RunFrames(1);
+            GameRun.Click("DisasterCreator/Disaster");
+            Host.ClickEarth(2);
+            Engine.RunFrames(2);
+            WorldManager.Instance.ManuallyCreateBubble(101, 2);
+            Engine.RunFrames(1);
+            DisasterBase cyclone = DisasterManager.Instance.activeDisasterList.Find(d => d is DisasterHotCyclone);
+            int cycloneId = cyclone.UniqueId;
+            int cycloneLife = cyclone.lifeTime;
             DateTime date = TimeManager.Instance.GameTime;
             float temperature = WorldManager.Instance.WorldTemperature;
 
@@ -345,8 +357,16 @@ namespace Program.Tests
             Assert.Contains(COAL, AbilityManager.Instance.LearntAbilities);
             Assert.Equal(10f, DarkForceManager.Instance.DarkForcePoints);
             Assert.Equal(TimeManager.EGameState.GAME_ON, TimeManager.Instance.GetGameState());
+            Assert.Equal(2, DisasterManager.Instance.disasterPointManager.DisasterPoints);
+            Assert.Equal(cycloneLife, DisasterManager.Instance.activeDisasterList.Find(d => d.UniqueId == cycloneId).lifeTime);
             Engine.RunFrames(PERIOD);
             Assert.Equal(date.AddMonths(1), TimeManager.Instance.GameTime);
+
+            // Coal goes on paying its 40 in all.
+            Engine.RunFrames(10 * PERIOD);
+            Host.ClickEarth(1);
+            Engine.RunFrames(150);
+            Assert.Equal(50f, DarkForceManager.Instance.DarkForcePoints);
         }
     }
 }
