@@ -124,6 +124,20 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void Scenario4ASpecialFollowerWithoutACandidateFallsBackOnItsRegionsOwnAction()
+        {
+            GameRun.EnterScenario(GameRun.NewDataFolder(), EScenarioType.SCENARIO4);
+            GameRun.StartIn(1);
+            WorldManager_Scenario4 world4 = (WorldManager_Scenario4)WorldManager.Instance;
+            // Europe is not aware enough for its own actions, so London's follower takes the fallback.
+            world4.PM_RecruitFollower(301, Leo_Follower_Type.SPECIAL_FOLLOWER);
+            world4.PM_ExecuteSpecialFollower();
+            WorldReactionData action = world4.activeReactionList.Find(r => r.holdCityId == 301);
+            Assert.Equal(203, action.Id);
+            Assert.Equal(new[] { 3101, 3102 }, action.modifyAblities);
+        }
+
+        [Fact]
         public void J24_QueuedNewsShowsAsPopupSmallNewsAndTickerAndACopLandsInTheLists()
         {
             GameRun.EnterScenario(GameRun.NewDataFolder());
@@ -165,9 +179,13 @@ namespace Program.Tests
 
             Panel_SourceBillboard billboard = UIManager.Instance.GetPanel(UIPanelType.InGame_SourceBillboard) as Panel_SourceBillboard;
             SourceIcon newYork = billboard.GetSourceIcon(101);
+            // With South America selected, the popup's description is of the city's own region.
+            Host.ClickEarth(2);
+            Engine.RunFrames(2);
             GameRun.Click("City_101_Icon/IconContainer");
             Assert.True(newYork.cityContainer.activeSelf);
             Assert.Equal("New York", newYork.cityNameText.text);
+            Assert.Equal("North America", (UIManager.Instance.GetPanel(UIPanelType.PopUp_Description) as Panel_Description).titleText.text);
             GameRun.Click("City_101_Icon/IconContainer");
             Assert.False(newYork.cityContainer.activeSelf);
 
@@ -310,6 +328,8 @@ namespace Program.Tests
             Host.ClickEarth(2);
             Engine.RunFrames(2);
             Assert.False(ring.gameObject.activeSelf);
+            Panel_InGameHUD hud = UIManager.Instance.GetPanel(UIPanelType.InGame_HUD) as Panel_InGameHUD;
+            Assert.DoesNotContain("(+", hud.temperatureText.text);
         }
 
         [Fact]
