@@ -132,12 +132,7 @@ namespace Assets.Script.Skill
         public virtual void OnStart()
         {
             affectBlock.InsertActiveDisasterInList(UniqueId);
-            HighlightFadeOnBlock fade = affectBlock.GetComponent<HighlightFadeOnBlock>();
-            if (fade == null)
-            {
-                fade = affectBlock.gameObject.AddComponent<HighlightFadeOnBlock>();
-            }
-            fade.StartFadeIn(affectBlock, WorldManager.Instance.colorDevil);
+            _HighlightBlock();
             EventManager.Instance.DispatchEvent(new DisasterBeginEventArgs(this));
             CheckAffectedBlock(affectBlock);
             ScanAffected(affectRadius);
@@ -166,6 +161,19 @@ namespace Assets.Script.Skill
             {
                 DisasterManager.Instance.DestroyDisaster(this);
             }
+        }
+
+        /// <summary>
+        /// Fades the highlight of its block in.
+        /// </summary>
+        private void _HighlightBlock()
+        {
+            HighlightFadeOnBlock fade = affectBlock.GetComponent<HighlightFadeOnBlock>();
+            if (fade == null)
+            {
+                fade = affectBlock.gameObject.AddComponent<HighlightFadeOnBlock>();
+            }
+            fade.StartFadeIn(affectBlock, WorldManager.Instance.colorDevil);
         }
 
         /// <summary>
@@ -404,6 +412,7 @@ namespace Assets.Script.Skill
             transform.localScale = Vector3.one * ScaleIncreaseOnSpread;
 
             affectBlock.InsertActiveDisasterInList(UniqueId);
+            _HighlightBlock();
             foreach (object id in data["affectedBlocks"] as List<object>)
             {
                 _affectedBlockIds.Add(Convert.ToInt32(id));
