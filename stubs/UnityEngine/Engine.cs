@@ -139,11 +139,15 @@ namespace UnityEngine
             _coroutines.RemoveAll(match);
         }
 
-        /// <summary>Resumes the coroutines whose wait is over: the frame's pass or its end-of-frame pass.</summary>
+        /// <summary>
+        /// Resumes the coroutines whose wait is over: the frame's pass or its end-of-frame pass. A
+        /// coroutine whose object was destroyed or deactivated stops, as in Unity.
+        /// </summary>
         private static void ResumeCoroutines(bool endOfFrame)
         {
             foreach (Coroutine c in _coroutines.ToArray())
-                if (!c._done && c.Ready(endOfFrame)) Step(c);
+                if (c._owner == null || !c._owner.gameObject.activeInHierarchy) StopCoroutines(x => x == c);
+                else if (!c._done && c.Ready(endOfFrame)) Step(c);
         }
 
         /// <summary>Runs a coroutine until its next wait; a yielded IEnumerator runs inside it first.</summary>
