@@ -228,8 +228,8 @@ namespace Example
 
         /// <summary>
         /// Touches the globe on the region's land block that faces the camera most, or on the given
-        /// block or city's block, turning the globe first when that block is on the far side, as a
-        /// player drags it into view.
+        /// block or city's block, turning the globe first when that block is on the far side or a
+        /// nearer block covers it, as a player drags it into view.
         /// </summary>
         public static void ClickEarth(int regionId, int target = 0)
         {
@@ -257,14 +257,16 @@ namespace Example
                     block = candidate;
                 }
             }
-            if (Vector3.Angle(block.transform.position - center, camera.transform.position - center) > 60f
+            RaycastHit hit;
+            int layer = 1 << LayerMask.NameToLayer("MapRegion");
+            if ((Vector3.Angle(block.transform.position - center, camera.transform.position - center) > 60f
+                || aim > 0 && (!Physics.Raycast(camera.ScreenPointToRay(camera.WorldToScreenPoint(block.transform.position)), out hit, Mathf.Infinity, layer) || hit.collider.gameObject != block))
                 && CameraControl.Instance.SetCameraLookEarthPosition(block.transform.position, camera.fieldOfView))
             {
                 Engine.RunFrames((int)(CameraControl.Instance.moveTime / FRAME) + 2, FRAME);
             }
             Input.mousePosition = camera.WorldToScreenPoint(block.transform.position);
-            RaycastHit hit;
-            Physics.Raycast(camera.ScreenPointToRay(Input.mousePosition), out hit, Mathf.Infinity, 1 << LayerMask.NameToLayer("MapRegion"));
+            Physics.Raycast(camera.ScreenPointToRay(Input.mousePosition), out hit, Mathf.Infinity, layer);
             PointerEventData data = new PointerEventData(EventSystem.current);
             data.position = Input.mousePosition;
             data.pointerPressRaycast = new RaycastResult { gameObject = hit.collider.gameObject };
