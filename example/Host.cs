@@ -58,8 +58,9 @@ namespace Example
                         Show();
                         break;
                     case "click":
-                        int n;
-                        Click(parts.Length > 1 && int.TryParse(parts[parts.Length - 1], out n) ? arg.Substring(0, arg.LastIndexOf(' ')) : arg, parts.Length > 1 && int.TryParse(parts[parts.Length - 1], out n) ? n : 1);
+                        int n = 1;
+                        bool nth = parts.Length > 1 && int.TryParse(parts[parts.Length - 1], out n);
+                        Click(nth ? arg.Substring(0, arg.LastIndexOf(' ')) : arg, nth ? n : 1);
                         Engine.RunFrames(2, FRAME);
                         Show();
                         break;
@@ -242,6 +243,7 @@ namespace Example
             }
             Camera camera = CameraControl.Instance.targetCamera;
             Vector3 center = world.m_planetEarth.position;
+            Func<GameObject, float> angle = g => Vector3.Angle(g.transform.position - center, camera.transform.position - center);
             GameObject block = null;
             SourceNode city = target > 0 && !world.GetBlockDictionary().ContainsKey(target) ? world.GetSourceNode(target) : null;
             int aim = city != null ? city.BelongBlock : target;
@@ -252,14 +254,14 @@ namespace Example
                     block = candidate;
                     break;
                 }
-                if (block == null || Vector3.Angle(candidate.transform.position - center, camera.transform.position - center) < Vector3.Angle(block.transform.position - center, camera.transform.position - center))
+                if (block == null || angle(candidate) < angle(block))
                 {
                     block = candidate;
                 }
             }
             RaycastHit hit;
             int layer = 1 << LayerMask.NameToLayer("MapRegion");
-            if ((Vector3.Angle(block.transform.position - center, camera.transform.position - center) > 60f
+            if ((angle(block) > 60f
                 || aim > 0 && (!Physics.Raycast(camera.ScreenPointToRay(camera.WorldToScreenPoint(block.transform.position)), out hit, Mathf.Infinity, layer) || hit.collider.gameObject != block))
                 && CameraControl.Instance.SetCameraLookEarthPosition(block.transform.position, camera.fieldOfView))
             {
