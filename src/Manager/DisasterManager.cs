@@ -55,6 +55,10 @@ namespace Assets.Script.Manager
         public List<DisasterBase> activeDisasterList = new List<DisasterBase>();
         public Dictionary<EDisasterType, DisasterVFXBg> DisasterVFXBgPrefabDictionary = new Dictionary<EDisasterType, DisasterVFXBg>();
         public DisasterPointManager disasterPointManager;
+        /// <summary>
+        /// The period until which the HUD's disaster button is off after a cast.
+        /// </summary>
+        public float castCooldownEndTime;
 
         private Transform _disasterRoot;
         private Dictionary<EDisasterType, AbstractDisasterFactory> _factoryDictionary;
@@ -493,7 +497,8 @@ namespace Assets.Script.Manager
         {
             TOKENS,
             LASTUNIQUEID,
-            DISASTERS
+            DISASTERS,
+            COOLDOWNEND
         }
 
         private string T(SaveLoadItem item)
@@ -502,12 +507,13 @@ namespace Assets.Script.Manager
         }
 
         /// <summary>
-        /// The disaster tokens, the id count and each live disaster.
+        /// The disaster tokens, the id count, each live disaster and the cast's cooldown.
         /// </summary>
         public Dictionary<string, object> Serialize(SerializationContext context)
         {
             Dictionary<string, object> data = new Dictionary<string, object>();
             data[T(SaveLoadItem.TOKENS)] = disasterPointManager.DisasterPoints;
+            data[T(SaveLoadItem.COOLDOWNEND)] = castCooldownEndTime;
             data[T(SaveLoadItem.LASTUNIQUEID)] = _lastUniqueId;
             data[T(SaveLoadItem.DISASTERS)] = activeDisasterList.ConvertAll(disaster => disaster.Serialize(context));
             return data;
@@ -521,6 +527,7 @@ namespace Assets.Script.Manager
         {
             disasterPointManager.Increase(Convert.ToInt32(data[T(SaveLoadItem.TOKENS)]));
             _lastUniqueId = Convert.ToInt32(data[T(SaveLoadItem.LASTUNIQUEID)]);
+            castCooldownEndTime = Convert.ToSingle(data[T(SaveLoadItem.COOLDOWNEND)]);
             foreach (object item in data[T(SaveLoadItem.DISASTERS)] as List<object> ?? new List<object>())
             {
                 CWDictionary<string, object> saved = new CWDictionary<string, object>(item as Dictionary<string, object>);

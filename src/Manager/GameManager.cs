@@ -5,6 +5,7 @@ using Assets.Script.Manager.General;
 using Assets.Script.Plugin.Utilities;
 using Assets.Script.SaveLoad;
 using Assets.Script.UI;
+using Assets.Script.Utilities;
 using UnityEngine;
 
 namespace Assets.Script.Manager
@@ -60,6 +61,8 @@ namespace Assets.Script.Manager
             {
                 _instance = null;
             }
+            // The pool is kept across loads; what the scenario spawned from it goes with the scene.
+            SimpleObjectPool.Instance.Reset();
         }
 
         private void Start()

@@ -39,7 +39,6 @@ namespace Assets.Script.UI
 
         private EDisasterType _activeType = EDisasterType.NONE;
         private DisasterPrecastEffect _precastEffect;
-        private float _cooldownEndTime;
 
         public EDisasterType activeType
         {
@@ -131,7 +130,7 @@ namespace Assets.Script.UI
         {
             DisasterPointManager points = DisasterManager.Instance.disasterPointManager;
             tokenText.text = points.DisasterPoints + " / " + points.MaxPoints;
-            disasterButton.interactable = TimeManager.Instance.gameTime >= _cooldownEndTime;
+            disasterButton.interactable = TimeManager.Instance.gameTime >= DisasterManager.Instance.castCooldownEndTime;
         }
 
         private bool _IsCharged()
@@ -162,7 +161,7 @@ namespace Assets.Script.UI
             }
             DisasterManager.Instance.CreateDisaster(type, block.transform.position, DisasterManager.Instance.GetDisasterSpreadRange(type),
                 1f, -1, -1, block.blockId, 1f, 1f);
-            _cooldownEndTime = TimeManager.Instance.gameTime + Mathf.Max(0f, WorldManager.Instance.GlobalTable.DisatserCooldown - SkillMapManager.Instance.GetCoolDownTime());
+            DisasterManager.Instance.castCooldownEndTime = TimeManager.Instance.gameTime + Mathf.Max(0f, WorldManager.Instance.GlobalTable.DisatserCooldown - SkillMapManager.Instance.GetCoolDownTime());
             activeType = EDisasterType.NONE;
         }
 

@@ -1,5 +1,6 @@
 using System;
 using Assets.Script.Data;
+using Assets.Script.GamePlay.Visual;
 using Assets.Script.Manager;
 using Assets.Script.Manager.General;
 using Assets.Script.Plugin.Models;
@@ -400,6 +401,34 @@ namespace Program.Tests
             Host.ClickEarth(1);
             Engine.RunFrames(150);
             Assert.Equal(50f, DarkForceManager.Instance.DarkForcePoints);
+        }
+
+        [Fact]
+        public void LeavingTakesTheSpreadMarkersAlongAndContinueKeepsTheCastCooldown()
+        {
+            string data = GameRun.NewDataFolder();
+            GameRun.EnterScenario(data);
+            GameRun.StartIn(1);
+            SequenceManager.Instance.IsDisasterButtonShow = true;
+            WorldManager.Instance.ManuallyCreateBubble(101, DisasterManager.Instance.disasterPointManager.MaxPoints);
+            Engine.RunFrames(1);
+            GameRun.Click("DisasterCreator/Disaster");
+            Host.ClickEarth(2);
+            for (int i = 0; i < 3 * PERIOD && UnityEngine.Object.FindObjectsOfType<VFXDisasterSpread>().Length == 0; i++)
+            {
+                Engine.RunFrames(1);
+            }
+            Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<VFXDisasterSpread>());
+
+            GameRun.Click("RightContainer/Setting");
+            GameRun.Click("Ingame/SaveAndQuiteGame");
+            Engine.RunFrames(FRAMES_TO_TITLE);
+            Assert.Empty(UnityEngine.Object.FindObjectsOfType<VFXDisasterSpread>());
+
+            // The button stays off after Continue until the cast's cooldown ends.
+            GameRun.Click("Menu/Load");
+            Engine.RunFrames(60);
+            Assert.False(GameObject.Find("DisasterCreator/Disaster").GetComponent<Button>().interactable);
         }
     }
 }
