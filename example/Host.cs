@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
 using System.Text;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.Purchasing;
@@ -67,7 +68,14 @@ namespace Example
                     case "wait":
                         float seconds;
                         float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds);
-                        Engine.RunFrames(Math.Max(1, (int)(seconds / FRAME)), FRAME);
+                        // Frames keep pace with the clock, as in the player: the HUD news list spaces its changes by it.
+                        DateTime start = DateTime.Now;
+                        for (int frame = 1; frame <= Math.Max(1, (int)(seconds / FRAME)); frame++)
+                        {
+                            Engine.RunFrames(1, FRAME);
+                            TimeSpan ahead = start.AddSeconds(frame * FRAME) - DateTime.Now;
+                            if (ahead > TimeSpan.Zero) Thread.Sleep(ahead);
+                        }
                         Show();
                         break;
                     case "earth":
@@ -215,10 +223,19 @@ namespace Example
                     continue;
                 }
                 object[] values = new object[parameters.Length];
-                for (int i = 0; i < values.Length; i++)
+                bool fits = true;
+                for (int i = 0; i < values.Length && fits; i++)
                 {
+                    // An enum takes a value's name; numbers go to the overload whose parameters are numbers.
                     Type type = parameters[i].ParameterType;
-                    values[i] = type.IsEnum ? Enum.Parse(type, args[i + 1]) : Convert.ChangeType(args[i + 1], type, CultureInfo.InvariantCulture);
+                    double number;
+                    bool isNumber = double.TryParse(args[i + 1], NumberStyles.Float, CultureInfo.InvariantCulture, out number);
+                    fits = type.IsEnum ? !isNumber : isNumber || type == typeof(bool) || !type.IsPrimitive;
+                    if (fits) values[i] = type.IsEnum ? Enum.Parse(type, args[i + 1]) : Convert.ChangeType(args[i + 1], type, CultureInfo.InvariantCulture);
+                }
+                if (!fits)
+                {
+                    continue;
                 }
                 object result = method.Invoke(world, values);
                 Console.WriteLine("PM_" + args[0] + (method.ReturnType == typeof(void) ? " done" : " = " + result));
@@ -279,10 +296,17 @@ namespace Example
         }
 
         /// <summary>
-        /// Prints every shown text and button, grouped by their top object (the panel).
+        /// Prints the address the game opened, then every shown text and button, grouped by their
+        /// top object (the panel).
         /// </summary>
         private static void Show()
         {
+            if (Engine.LastOpenedUrl != null)
+            {
+                // A device opens the address that the game asks for (mail, store).
+                Console.WriteLine("opened " + Engine.LastOpenedUrl);
+                Engine.LastOpenedUrl = null;
+            }
             SortedDictionary<string, StringBuilder> screens = new SortedDictionary<string, StringBuilder>();
             foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>())
             {

@@ -27,8 +27,8 @@ namespace UnityEngine
         /// <summary>Set once the game has called Application.Quit.</summary>
         public static bool QuitRequested { get; internal set; }
 
-        /// <summary>The last URL the game asked to open (Application.OpenURL).</summary>
-        public static string LastOpenedUrl { get; internal set; }
+        /// <summary>The last URL the game asked to open (Application.OpenURL); the host clears it once opened.</summary>
+        public static string LastOpenedUrl { get; set; }
 
         /// <summary>Runs count whole frames of deltaTime seconds each.</summary>
         public static void RunFrames(int count, float deltaTime = 1f / 30f)
