@@ -220,6 +220,57 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void Scenario2ALearntDisasterPowerLetsItsCityDisasterFollowACast()
+        {
+            foreach (bool learnt in new[] { false, true })
+            {
+                GameRun.EnterScenario(GameRun.NewDataFolder(), EScenarioType.SCENARIO2);
+                GameRun.StartIn(1);
+                if (learnt)
+                {
+                    // The pestilence power of every region: their trigger chances add up past 1.
+                    for (int region = 1; region <= 6; region++)
+                    {
+                        AbilityManager.Instance.GenerateAbility(region * 1000 + 902, false);
+                    }
+                }
+
+                // A hot cyclone on New York; the city disasters that follow are recorded by city.
+                SequenceManager.Instance.IsDisasterButtonShow = true;
+                WorldManager.Instance.ManuallyCreateBubble(101, DisasterManager.Instance.disasterPointManager.MaxPoints);
+                Engine.RunFrames(1);
+                GameRun.Click("DisasterCreator/Disaster");
+                Host.ClickEarth(1, 101);
+                HashSet<int> pestilenceCities = new HashSet<int>();
+                int cityDisasters = 0;
+                for (int i = 0; i < 12; i++)
+                {
+                    Engine.RunFrames(PERIOD);
+                    foreach (DisasterBase disaster in DisasterManager.Instance.activeDisasterList)
+                    {
+                        if (DisasterSequenceManager.Instance.IsCityDisaster(disaster.type))
+                        {
+                            cityDisasters++;
+                        }
+                        if (disaster.type == EDisasterType.PESTILENCE)
+                        {
+                            pestilenceCities.Add(disaster.InfluencedSourceId);
+                        }
+                    }
+                }
+                if (learnt)
+                {
+                    // It breaks out and spreads along the city links.
+                    Assert.True(pestilenceCities.Count > 1, pestilenceCities.Count + " cities");
+                }
+                else
+                {
+                    Assert.Equal(0, cityDisasters);
+                }
+            }
+        }
+
+        [Fact]
         public void J29_Scenario5AShippingLanePaysIntoItsHarbourAndTheDarkForceTargetWins()
         {
             GameRun.EnterScenario(GameRun.NewDataFolder(), EScenarioType.SCENARIO5);
