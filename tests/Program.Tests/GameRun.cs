@@ -64,6 +64,18 @@ namespace Program.Tests
         }
 
         /// <summary>
+        /// Shows the disaster button, as its news does, fills its tokens from a CO2 bubble over New
+        /// York and presses it, so that the next touch on the globe casts.
+        /// </summary>
+        public static void ChooseChargedDisaster()
+        {
+            SequenceManager.Instance.IsDisasterButtonShow = true;
+            WorldManager.Instance.ManuallyCreateBubble(101, DisasterManager.Instance.disasterPointManager.MaxPoints);
+            Engine.RunFrames(1);
+            Click("DisasterCreator/Disaster");
+        }
+
+        /// <summary>
         /// Clicks, as a player does, the shown and interactable button whose path from its panel
         /// (e.g. "Panel_StartMenu/Menu/Start") ends with path, then runs a few frames.
         /// </summary>

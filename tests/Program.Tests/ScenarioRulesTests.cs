@@ -236,10 +236,7 @@ namespace Program.Tests
                 }
 
                 // A hot cyclone on New York; the city disasters that follow are recorded by city.
-                SequenceManager.Instance.IsDisasterButtonShow = true;
-                WorldManager.Instance.ManuallyCreateBubble(101, DisasterManager.Instance.disasterPointManager.MaxPoints);
-                Engine.RunFrames(1);
-                GameRun.Click("DisasterCreator/Disaster");
+                GameRun.ChooseChargedDisaster();
                 Host.ClickEarth(1, 101);
                 HashSet<int> pestilenceCities = new HashSet<int>();
                 int cityDisasters = 0;
@@ -369,10 +366,7 @@ namespace Program.Tests
             Assert.False(toast.gameObject.activeSelf);
 
             // The disaster button opens the ring; the cast on the globe closes it.
-            SequenceManager.Instance.IsDisasterButtonShow = true;
-            WorldManager.Instance.ManuallyCreateBubble(101, DisasterManager.Instance.disasterPointManager.MaxPoints);
-            Engine.RunFrames(1);
-            GameRun.Click("DisasterCreator/Disaster");
+            GameRun.ChooseChargedDisaster();
             UIPanelBase ring = UIManager.Instance.GetPanel(UIPanelType.Disaster_Precast);
             Assert.True(ring.gameObject.activeSelf);
             Assert.Equal(new Vector3(0.5f, 0.5f, 0f), DisasterPrecastEffect.s_ray_viewPos);
@@ -410,13 +404,10 @@ namespace Program.Tests
             }
 
             // A cast turns the button off for Disatser_Cooldown (6) periods, 3 with "Quick hands".
-            SequenceManager.Instance.IsDisasterButtonShow = true;
             foreach (int skill in new[] { 1, 2 })
             {
                 SkillMapManager.Instance.OnEquippedSkill(2, skill);
-                world.ManuallyCreateBubble(101, points.MaxPoints);
-                Engine.RunFrames(1);
-                GameRun.Click("DisasterCreator/Disaster");
+                GameRun.ChooseChargedDisaster();
                 Host.ClickEarth(2);
                 Engine.RunFrames(2);
                 Button button = GameObject.Find("DisasterCreator/Disaster").GetComponent<Button>();

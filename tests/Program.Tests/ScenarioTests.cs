@@ -248,11 +248,8 @@ namespace Program.Tests
             DisasterManager disasters = DisasterManager.Instance;
 
             // The news shows the disaster button; CO2 bubbles fill its tokens.
-            SequenceManager.Instance.IsDisasterButtonShow = true;
             DisasterPointManager tokens = disasters.disasterPointManager;
-            world.ManuallyCreateBubble(101, tokens.MaxPoints);
-            Engine.RunFrames(1);
-            GameRun.Click("DisasterCreator/Disaster");
+            GameRun.ChooseChargedDisaster();
             Assert.Equal(TimeManager.EGameState.GAME_PAUSE, TimeManager.Instance.GetGameState());
 
             Host.ClickEarth(2);
@@ -272,10 +269,7 @@ namespace Program.Tests
         {
             GameRun.EnterScenario(GameRun.NewDataFolder());
             GameRun.StartIn(1);
-            SequenceManager.Instance.IsDisasterButtonShow = true;
-            WorldManager.Instance.ManuallyCreateBubble(101, DisasterManager.Instance.disasterPointManager.MaxPoints);
-            Engine.RunFrames(1);
-            GameRun.Click("DisasterCreator/Disaster");
+            GameRun.ChooseChargedDisaster();
 
             // The screen centre faces North America's middle block, where Los Angeles stands.
             GameRun.Click("Casting/Release");
@@ -361,10 +355,7 @@ namespace Program.Tests
             AbilityManager.Instance.GenerateAbility(COAL, true);
             Engine.RunFrames(2 * PERIOD);
             // A cast disaster runs, and two tokens wait for the next.
-            SequenceManager.Instance.IsDisasterButtonShow = true;
-            WorldManager.Instance.ManuallyCreateBubble(101, DisasterManager.Instance.disasterPointManager.MaxPoints);
-            Engine.RunFrames(1);
-            GameRun.Click("DisasterCreator/Disaster");
+            GameRun.ChooseChargedDisaster();
             Host.ClickEarth(2);
             Engine.RunFrames(2);
             WorldManager.Instance.ManuallyCreateBubble(101, 2);
@@ -409,10 +400,7 @@ namespace Program.Tests
             string data = GameRun.NewDataFolder();
             GameRun.EnterScenario(data);
             GameRun.StartIn(1);
-            SequenceManager.Instance.IsDisasterButtonShow = true;
-            WorldManager.Instance.ManuallyCreateBubble(101, DisasterManager.Instance.disasterPointManager.MaxPoints);
-            Engine.RunFrames(1);
-            GameRun.Click("DisasterCreator/Disaster");
+            GameRun.ChooseChargedDisaster();
             Host.ClickEarth(2);
             for (int i = 0; i < 3 * PERIOD && UnityEngine.Object.FindObjectsOfType<VFXDisasterSpread>().Length == 0; i++)
             {

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.UI layout and scaling components (Unity engine): ScrollRect moves its
-// content by a drag and springs it back within its ends; GridLayoutGroup and CanvasScaler keep their settings; nothing is laid out.
+// content by a drag and springs it back within its ends; GridLayoutGroup and CanvasScaler keep
+// their settings; nothing is laid out.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
