@@ -44,8 +44,8 @@ namespace Assets.Script.Data
                 }
             }
             // This is the share of intact sources, e.g. 3 of 4 gives 0.75. An empty source
-            // dictionary gives NaN.
-            float transfer = activeSourceCount / sourceNodeDictionary.Count;
+            // dictionary has none destroyed, so it gives the full share.
+            float transfer = sourceNodeDictionary.Count > 0 ? activeSourceCount / sourceNodeDictionary.Count : 1f;
 
             foreach (var data in currencyAwarenessDatas)
             {
