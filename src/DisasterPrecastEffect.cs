@@ -207,7 +207,7 @@ public class DisasterPrecastEffect : MonoBehaviour
                 continue;
             }
 
-            if (!DisasterManager.Instance.ShouldBlockHighlightForDisaster(block.blockId))
+            if (!DisasterManager.Instance.ShouldBlockHighlightForDisaster(b.blockId))
             {
                 continue;
             }
@@ -268,7 +268,7 @@ public class DisasterPrecastEffect : MonoBehaviour
 
             if (spreadBlock.isCityLink)
             {
-                int nCityId = block.GetCityIdOnBlock();
+                int nCityId = b.GetCityIdOnBlock();
                 if (nCityId > 0)
                 {
                     List<CityLinkTableStatic> cityLinkTables = Singleton<StaticDataManager>.GetInstance().Filter<CityLinkTableStatic>(obj => { return obj.CityId == nCityId; });
