@@ -69,7 +69,7 @@ public class FaceCamera : MonoBehaviour
                     {
                         cos = 1.0f;
                     }
-                    float acos = Mathf.Acos(cos);
+                    float acos = Mathf.Acos(cos) * Mathf.Rad2Deg;
                     transform.Rotate(Vector3.forward,acos,Space.Self);
                 }
             }
