@@ -103,22 +103,22 @@ namespace Assets.Script.Manager
 
         private void Awake()
         {
-            // A second manager destroys the existing instance component, not itself, and does not
-            // register. After that, Instance stays null until a later Awake.
+            // A second manager destroys itself and does not register. The existing instance stays.
             if(_instance != null)
             {
-                Destroy(_instance);
+                Destroy(this);
                 return;
             }
             _instance = this;
 
         }
         /// <summary>
-        /// Any manager being destroyed clears Instance, including one that never registered.
+        /// Only the registered manager clears Instance when it is destroyed.
         /// </summary>
         private void OnDestroy()
         {
-            _instance = null;
+            if (_instance == this)
+                _instance = null;
         }
 
         // Initialize Leo
@@ -493,7 +493,9 @@ namespace Assets.Script.Manager
         public void SelectLeoGoto(int cityId)
         {
             // The LEO event is removed from the old city before moving. If the move is refused (no
-            // moves left or cityId -1), the news and new events below are still added.
+            // moves left or cityId -1), nothing is changed.
+            if (Leo.MovingTimeLeft <= 0 || cityId == -1)
+                return;
             WorldManager.Instance.RemoveFromCityEvents(CityEventType.LEO, Leo.StaySourceId);
 
             SelectCharacterGoto(Leo, cityId);

@@ -72,6 +72,9 @@ namespace Program.Tests
             Panel_SourceBillboard billboard = UIManager.Instance.GetPanel(UIPanelType.InGame_SourceBillboard) as Panel_SourceBillboard;
             Assert.True(billboard.GetSourceIcon(202).labImage.gameObject.activeSelf);
             Assert.Equal(0, leo.MovingTimeLeft);
+            // With no moves left, a goto changes nothing: no lab for a city he never reached.
+            characters.SelectLeoGoto(203);
+            Assert.Equal(1, characters.LabBuildTime);
 
             // Scenario 4: Leo's graph recruits a carbon follower in New York; the player bribes it
             // from its billboard icon.
