@@ -212,9 +212,11 @@ namespace Assets.Script.Manager
 
         private void OnDestroy()
         {
-            // Clears the static reference even when a duplicate that never became the instance is
-            // destroyed.
-            _instance = null;
+            // Clears the static reference only when the live instance itself is destroyed.
+            if (_instance == this)
+            {
+                _instance = null;
+            }
         }
 
         /// <summary>
