@@ -182,14 +182,19 @@ namespace Assets.Script.Manager.General
                 _equippedSkillSet.Add(skillId);
             }
             // One skill per slot; equipping into a filled slot overwrites its old skill in the
-            // dictionary but leaves that old ID in _equippedSkillSet.
+            // dictionary and drops that old ID from _equippedSkillSet unless another slot holds it.
             if (!EquippedSkillDic.ContainsKey(slotID))
             {
                 EquippedSkillDic.Add(slotID, skillId);
             }
             else
             {
+                int oldSkillId = EquippedSkillDic[slotID];
                 EquippedSkillDic[slotID] = skillId;
+                if (oldSkillId != skillId && !EquippedSkillDic.ContainsValue(oldSkillId))
+                {
+                    _equippedSkillSet.Remove(oldSkillId);
+                }
             }
             // Every equip and unload saves at once, so the state on disk follows each change.
             Singleton<SaveLoadManager>.Instance.Save(true);
@@ -537,8 +542,8 @@ namespace Assets.Script.Manager.General
 
         public void Deserialize(SerializationContext context, CWDictionary<string, object> data)
         {
-            // Unlocked slots are added to the current set without clearing it first, unlike the
-            // other collections below, which are cleared before loading.
+            // Unlocked slots are cleared before loading, like the other collections below.
+            UnlockedSlots.Clear();
             List<object> unlockedSlotList = data["unlockedSlots"] as List<object>;
             for (int i = 0; i < unlockedSlotList.Count; i++)
             {
