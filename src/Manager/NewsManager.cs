@@ -45,18 +45,21 @@ namespace Assets.Script.Manager
         {
             if (_instance != null)
             {
-                Destroy(_instance);
+                Destroy(this);
                 return;
             }
             _instance = this;
         }
 
         /// <summary>
-        /// Clears the static slot, so Instance reads null after destruction.
+        /// Clears the static slot when this instance holds it, so Instance reads null after destruction.
         /// </summary>
         void OnDestroy()
         {
-            _instance = null;
+            if (_instance == this)
+            {
+                _instance = null;
+            }
         }
 
         /// <summary>
@@ -384,6 +387,7 @@ namespace Assets.Script.Manager
                             string affectWorldType = PanelHintList[i].affectWorldType;
                             PanelHintList.RemoveAt(i); //Must remove first or later code broken.
                             hasNews = _showNewsPanel(table, objNames, tutorialType, true, affectWorldType);
+                            break;
                         }
                     }
                 }
@@ -418,6 +422,7 @@ namespace Assets.Script.Manager
                                 PanelNewsList.RemoveAt(i);
                                 hasNews = _showNewsPanel(table, objNames, tutorialType, false, affectWorldType);
                             }
+                            break;
                         }
                     }
                 }
@@ -657,7 +662,7 @@ namespace Assets.Script.Manager
                                     if (reactionHitDictionary[reactionList[i].Id] > maxHit)
                                     {
                                         maxHit = reactionHitDictionary[reactionList[i].Id];
-                                        candidates.Add(reactionList[i]);
+                                        candidates.Insert(0, reactionList[i]);
                                     }
                                     else 
                                     {
@@ -975,7 +980,7 @@ namespace Assets.Script.Manager
                                     if (reactionHitDictionary[candidates[i].Id] > maxHit)
                                     {
                                         maxHit = reactionHitDictionary[candidates[i].Id];
-                                        candidateF.Add(candidates[i]);
+                                        candidateF.Insert(0, candidates[i]);
                                     }
                                     else
                                     {
