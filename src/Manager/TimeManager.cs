@@ -460,7 +460,10 @@ namespace Assets.Script.Manager
 
         private void OnDestroy()
         {
-            _instance = null;
+            if (_instance == this)
+            {
+                _instance = null;
+            }
         }
 
         /// <summary>
