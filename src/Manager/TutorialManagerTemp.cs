@@ -49,7 +49,8 @@ namespace Assets.Script.Manager
         }
         private void OnDestroy()
         {
-            _instance = null;
+            if (_instance == this)
+                _instance = null;
         }
     }
 }
