@@ -792,14 +792,13 @@ namespace Assets.Script.Manager
         }
 
         /// <summary>
-        /// Only the first instance registers. Note that Destroy is given the existing _instance,
-        /// not this object.
+        /// Only the first instance registers. A later duplicate destroys itself.
         /// </summary>
         private void Awake()
         {
             if (_instance != null)
             {
-                Destroy(_instance);
+                Destroy(this);
                 return;
             }
             _instance = this;
@@ -811,7 +810,8 @@ namespace Assets.Script.Manager
 		/// </summary>
 		private void OnDestroy()
 		{
-			_instance = null;
+			if (_instance == this)
+				_instance = null;
 
 			EventManager.Instance.OnGameSpeedChange -= _OnGameSpeedChange;
 		}
@@ -2703,13 +2703,13 @@ namespace Assets.Script.Manager
                 {
                     ResetObjAnimationSpeed(child.gameObject);
                 }
-                // This tests the parent's tag, not the child's.
-                if (obj.CompareTag(tag_animator))
-					_OnObjectPlaySpeedControl (EObjectTag.TAG_ANIMATOR, obj, 1f);
-				else if (obj.CompareTag(tag_animation))
-					_OnObjectPlaySpeedControl (EObjectTag.TAG_ANIMATION, obj, 1f);
-				else if (obj.CompareTag(tag_particle))
-					_OnObjectPlaySpeedControl (EObjectTag.TAG_PARTICLE, obj, 1f);
+                // This tests the child's tag.
+                if (child.CompareTag(tag_animator))
+					_OnObjectPlaySpeedControl (EObjectTag.TAG_ANIMATOR, child.gameObject, 1f);
+				else if (child.CompareTag(tag_animation))
+					_OnObjectPlaySpeedControl (EObjectTag.TAG_ANIMATION, child.gameObject, 1f);
+				else if (child.CompareTag(tag_particle))
+					_OnObjectPlaySpeedControl (EObjectTag.TAG_PARTICLE, child.gameObject, 1f);
             }
         }
 

@@ -13,6 +13,7 @@ namespace UnityEngine
         public Transform transform { get { return _gameObject._transform; } }
 
         public T GetComponent<T>() { return Pick<T>(_gameObject); }
+        public bool CompareTag(string tag) { return _gameObject.CompareTag(tag); }
 
         /// <summary>The first T on this object or below it (active objects only unless includeInactive).</summary>
         public T GetComponentInChildren<T>(bool includeInactive = false)
