@@ -34,9 +34,12 @@ namespace Assets.Script.Plugin.GameCenter
 
         void OnDestroy()
         {
-            // Also runs on the duplicates destroyed in Awake, which clears the reference to the
-            // first instance.
-            _instance = null;
+            // Also runs on the duplicates destroyed in Awake, so only the current instance
+            // clears the reference.
+            if (_instance == this)
+            {
+                _instance = null;
+            }
         }
 
         public void Initialize()
