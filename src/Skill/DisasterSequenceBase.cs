@@ -334,7 +334,7 @@ namespace Assets.Script.Skill
             }
 
             SourceNode city = WorldManager.Instance.GetSourceNode(blockTable.CityId);
-            if (city.GetIsDestroyed())
+            if (city == null || city.GetIsDestroyed())
             {
                 return;
             }
