@@ -193,7 +193,7 @@ namespace Assets.Script.UI
                     if (completeAnim != null)
                     {
                         playAnim = true;
-                        completeAnim.StartPlayback ();
+                        completeAnim.StopPlayback ();
                         if (wData.result == WorldReactionData.ResultType.SUCCESS)
                         {
                             completeAnim.SetTrigger ("success");
