@@ -648,7 +648,7 @@ namespace Assets.Script.UI
                 return;
             }
 
-            Vector3 deltaPos = MainPanel.transform.localPosition - PanelPositions[currentIndex - 1];
+            Vector3 deltaPos = currentIndex > 0 ? MainPanel.transform.localPosition - PanelPositions[currentIndex - 1] : Vector3.zero;
             if (deltaPos.magnitude < 0.01f)
             {
                 SoundManager.PlaySFX("ui_ingame_skill");
