@@ -376,17 +376,17 @@ namespace Assets.Script.UI
 			
 			//왼쪽으로 가는 경우
 			if (tempPageIndex <= -2) {
-				m_nCurrentPageNum = (m_nCurrentPageNum + 2) % 3;
-				// Dragged past the right slot, the strip snaps one further page width to -3840.
-				m_fConentTargetPosX = -3840f;
+				m_nCurrentPageNum = (m_nCurrentPageNum + 1) % 3;
+				// Dragged past the right slot, the strip snaps back to the right slot.
+				m_fConentTargetPosX = pos3;
 
                 isChange = true;
 				return;
 			}
 			//오른쪽으로 가는 경우
 			if (tempPageIndex >= 0) {
-				m_nCurrentPageNum = (m_nCurrentPageNum + 1) % 3;
-				m_fConentTargetPosX = m_fPageOriginalWidth;
+				m_nCurrentPageNum = (m_nCurrentPageNum + 2) % 3;
+				m_fConentTargetPosX = 0;
 
                 isChange = true;
 				return;

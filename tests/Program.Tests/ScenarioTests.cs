@@ -10,6 +10,7 @@ using Assets.Script.UI;
 using DataTrack;
 using Example;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -297,6 +298,21 @@ namespace Program.Tests
             Assert.Equal("33", ShownText(info, "Pages/Content/Page3/CityCount"));
             // The chart history: the start and one sample a period.
             Assert.Equal(3, WorldManager.Instance.WorldDataDic.Count);
+
+            // A slow drag past the next page's slot, held still before release, turns one page on.
+            GameObject pages = info.contentTran.parent.gameObject;
+            PointerEventData drag = new PointerEventData(EventSystem.current) { delta = new Vector2(-70f, 0f) };
+            ExecuteEvents.Execute(pages, drag, ExecuteEvents.beginDragHandler);
+            for (int i = 0; i < 20; i++)
+            {
+                ExecuteEvents.Execute(pages, drag, ExecuteEvents.dragHandler);
+                Engine.RunFrames(1);
+            }
+            Engine.RunFrames(3);
+            ExecuteEvents.Execute(pages, drag, ExecuteEvents.endDragHandler);
+            Engine.RunFrames(30);
+            Assert.Equal(1, info.m_nCurrentPageNum);
+            Assert.Equal(-1280f, info.contentTran.anchoredPosition.x);
 
             GameRun.Click("Panel_Info/Close");
             Assert.Equal(TimeManager.EGameState.GAME_ON, TimeManager.Instance.GetGameState());
