@@ -93,6 +93,7 @@ namespace Assets.Script.UI
 
         public override void OnHidePanel()
         {
+            BG.color = originalBgColor;
             // Resumes play only when no other open panel still needs time stopped.
             if (GetTimeType() == UITimeType.StopGame &&
                 !UIManager.Instance.NeedStopTime())
