@@ -148,9 +148,12 @@ namespace Assets.Script.UI
 					sumEms = item.FinalPollution;
 				}
 			}
-			// The last open group is stored here, but it never takes part in the maxmaxEms
+			// The last open group is stored here and also takes part in the maxmaxEms
 			// comparison.
 			k++;
+			if (maxmaxEms < sumEms){
+				maxmaxEms = sumEms;
+			}
 			maxEmsForRegion.Add(k - 2, sumEms);
 		}
 
