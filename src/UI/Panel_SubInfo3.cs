@@ -294,8 +294,9 @@ namespace Assets.Script.UI
         private bool DealWithCities(SourceNode city, Button plot)
         {
             _RealizeBackImage(city, plot.gameObject);
-            // A listener is added on every refill and never removed, so repeated opens stack
-            // handlers on the same plot.
+            // Runtime listeners are cleared before one is added, so each refill leaves a single
+            // handler on the plot.
+            plot.onClick.RemoveAllListeners();
             plot.onClick.AddListener(delegate ()
             {
                 OnClickLittleCity(plot.gameObject);
