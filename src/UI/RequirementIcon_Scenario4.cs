@@ -82,7 +82,7 @@ namespace Assets.Script.UI
                     {
                         playAnim = true;
                         
-                        completeAnim.StartPlayback();
+                        completeAnim.StopPlayback();
                         if (wData.result == WorldReactionData.ResultType.SUCCESS)
                             completeAnim.SetTrigger("success");
                         else
