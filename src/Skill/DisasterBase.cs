@@ -375,14 +375,9 @@ namespace Assets.Script.Skill
             data["initialLifeTime"] = InitialLifeTime;
             data["lifeTime"] = _lifeTime;
             data["affectedBlocks"] = new List<int>(_affectedBlockIds);
-            data["position"] = new List<float> { transform.position.x, transform.position.y, transform.position.z };
+            data["position"] = SequenceData.VectorToList(transform.position);
             data["rotation"] = new List<float> { transform.rotation.x, transform.rotation.y, transform.rotation.z, transform.rotation.w };
-            List<object> track = new List<object>();
-            foreach (Vector3 point in _controller == null ? new List<Vector3>() : _controller.GetPath())
-            {
-                track.Add(new List<float> { point.x, point.y, point.z });
-            }
-            data["track"] = track;
+            data["track"] = _controller == null ? new List<object>() : _controller.GetPath().ConvertAll(SequenceData.VectorToList);
             return data;
         }
 
@@ -405,9 +400,8 @@ namespace Assets.Script.Skill
             DamageIncreaseOnSpread = Convert.ToSingle(data["damage"]);
             InitialLifeTime = Convert.ToInt32(data["initialLifeTime"]);
             _lifeTime = Convert.ToInt32(data["lifeTime"]);
-            List<object> position = data["position"] as List<object>;
             List<object> rotation = data["rotation"] as List<object>;
-            transform.position = new Vector3(Convert.ToSingle(position[0]), Convert.ToSingle(position[1]), Convert.ToSingle(position[2]));
+            transform.position = SequenceData.ListToVector(data["position"]);
             transform.rotation = new Quaternion(Convert.ToSingle(rotation[0]), Convert.ToSingle(rotation[1]), Convert.ToSingle(rotation[2]), Convert.ToSingle(rotation[3]));
             transform.localScale = Vector3.one * ScaleIncreaseOnSpread;
 
@@ -422,12 +416,7 @@ namespace Assets.Script.Skill
                     source.CityDisasterList.Add(UniqueId);
                 }
             }
-            List<Vector3> track = new List<Vector3>();
-            foreach (object item in data["track"] as List<object>)
-            {
-                List<object> point = item as List<object>;
-                track.Add(new Vector3(Convert.ToSingle(point[0]), Convert.ToSingle(point[1]), Convert.ToSingle(point[2])));
-            }
+            List<Vector3> track = (data["track"] as List<object>).ConvertAll(SequenceData.ListToVector);
             if (track.Count > 0)
             {
                 GetDisasterController().Move(this, transform.position, track);
