@@ -136,7 +136,8 @@ namespace Program.Tests
         [Fact]
         public void J12_AllowedRemindersAreScheduledOnPauseAndCancelledOnResume()
         {
-            GameRun.Start(GameRun.NewDataFolder(), 120);
+            string data = GameRun.NewDataFolder();
+            GameRun.Start(data, 120);
             AndroidJavaObject.StaticCalls.Clear();
             Engine.Pause(true);
             Engine.Pause(false);
@@ -152,6 +153,12 @@ namespace Program.Tests
 
             Engine.Pause(false);
             Assert.Equal(6, AndroidJavaObject.StaticCalls.FindAll(c => c.MethodName == "CancelNotification").Count);
+
+            // Past the tutorial, in scenario 4, the first reminder is that scenario's own.
+            GameRun.EnterScenario(data, EScenarioType.SCENARIO4);
+            AndroidJavaObject.StaticCalls.Clear();
+            Engine.Pause(true);
+            Assert.Equal("Leo's followers are growing. Come back!", AndroidJavaObject.StaticCalls.Find(c => c.MethodName == "SetNotification").Args[3]);
         }
 
         [Fact]
