@@ -287,9 +287,10 @@ namespace Assets.Script.UI
 					}
 					break;
 				case NewsListType.LEO:
-					// Uses cLeo.StaySourceId, which is -1 once Leo has left; IsComplete treats
-					// that value as finished.
-					CameraControl.Instance.SetCameraLookAt (WorldManager.Instance.GetSourceNode (cLeo.StaySourceId).transform.position, CameraControl.Instance.MinSize);
+					// cLeo.StaySourceId is -1 once Leo has left (IsComplete treats that as
+					// finished): there is no city to look at then.
+					if (cLeo.StaySourceId != -1)
+						CameraControl.Instance.SetCameraLookAt (WorldManager.Instance.GetSourceNode (cLeo.StaySourceId).transform.position, CameraControl.Instance.MinSize);
 					break;
 				}
 			}

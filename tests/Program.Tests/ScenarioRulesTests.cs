@@ -75,6 +75,9 @@ namespace Program.Tests
             // With no moves left, a goto changes nothing: no lab for a city he never reached.
             characters.SelectLeoGoto(203);
             Assert.Equal(1, characters.LabBuildTime);
+            // Leo leaves; his news list entry, clicked before it goes, has no city to look at.
+            characters.HideLeo();
+            GameRun.Click("NewsList/NewsListItem(Clone)");
 
             // Scenario 4: Leo's graph recruits a carbon follower in New York; the player bribes it
             // from its billboard icon.
