@@ -264,14 +264,15 @@ namespace Assets.Script.UI
             // Cost is shown unsigned, since GetCost can be negative.
             trueRegionActiveButton.CostText.text = Mathf.Abs(cost).ToString();
 
-            // The button is shown here, then hidden again in every branch below except the last.
+            // The button is shown here, then hidden again in every branch below except the first
+            // (it drops a learnt ability) and the last.
             ActiveButton.gameObject.SetActive(true);
             // The branches run in priority order: learnt, then not unlocked, then region
             // destroyed, then banned. Only the first match applies.
             if (_HasLearnt(_selectedIcon.ID))
             {
                 NerfWarningText.SetActive(false);
-                ActiveButton.gameObject.SetActive(false);
+                ActiveButton.gameObject.SetActive(true);
                 requirementHintText.SetActive(false);
 
                 MediaWarningText.SetActive(true);

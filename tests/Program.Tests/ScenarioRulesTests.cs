@@ -223,6 +223,15 @@ namespace Program.Tests
             // The points show whole; the fraction waits for the next income.
             Assert.Equal(world.WorldTemperature - temperature, world.GetDeltaTemperature(), 4);
             Assert.Equal(Mathf.FloorToInt(dfp + world.GetDeltaTemperature() * world.GlobalTable.CurrencyPerDegree), DarkForceManager.Instance.DarkForcePoints);
+
+            // The ability map invests in a disaster power (50) and, pressed again, withdraws it.
+            DarkForceManager.Instance.IncreaseDFP(50);
+            GameRun.Click("RightContainer/AbilityButton");
+            GameRun.Click("MainPanel/AbilityIcon_1902");
+            GameRun.Click("RightContainer/ActiveButton");
+            Assert.Contains(1902, AbilityManager.Instance.LearntAbilities);
+            GameRun.Click("RightContainer/ActiveButton");
+            Assert.DoesNotContain(1902, AbilityManager.Instance.LearntAbilities);
         }
 
         [Fact]
