@@ -13,10 +13,10 @@ namespace Assets.Script.UI
     public class RequirementIcon_Scenario4 : RequirementIcon
     {
         /// <summary>
-        /// Hides the base method rather than overriding it, so only a call through this type runs
-        /// it; the icon container is left in its current state.
+        /// Makes no anchor here (_CheckRRState makes it); the icon container is left in its
+        /// current state.
         /// </summary>
-        public new void Initialize()
+        public override void Initialize()
         {
             if(regionObj != null) Destroy(regionObj);
 
@@ -32,10 +32,9 @@ namespace Assets.Script.UI
         }
 
         /// <summary>
-        /// Being private and new, this does not replace the base virtual one; the base _UpdateIcon
-        /// still calls RequirementIcon._CheckRRState.
+        /// The base _UpdateIcon calls this in place of RequirementIcon._CheckRRState.
         /// </summary>
-        private new bool _CheckRRState()
+        protected override bool _CheckRRState()
         {
             bool sign = false;
             for (int i = 0; i < WorldManager.Instance.activeReactionList.Count; i++)
