@@ -116,9 +116,9 @@ namespace Assets.Script.Manager
                             abilityCarbonModifierDic[abilityId] = data.carbonModifier;
 
                         if (abilityAwarenessModifierDic.ContainsKey(abilityId))
-                            abilityAwarenessModifierDic[abilityId] = abilityAwarenessModifierDic[abilityId] + data.carbonModifier;
-                        else if (data.carbonModifier != 0.0f)
-                            abilityAwarenessModifierDic[abilityId] = data.carbonModifier;
+                            abilityAwarenessModifierDic[abilityId] = abilityAwarenessModifierDic[abilityId] + data.awarenessModifier;
+                        else if (data.awarenessModifier != 0.0f)
+                            abilityAwarenessModifierDic[abilityId] = data.awarenessModifier;
 
                         // The comparison with int 0 works on the float values because the int is
                         // converted to float.

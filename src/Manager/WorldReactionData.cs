@@ -73,6 +73,7 @@ namespace Assets.Script.Manager
         public List<int> modifyAblities;
         public int banFlag;
         public float carbonModifier;
+        public float awarenessModifier;
         public short priceModifier;
         public float pricePercent;
         public short profitModifier;
@@ -131,6 +132,7 @@ namespace Assets.Script.Manager
             modifyAblities = staticData.ModifyAbilities == null ? new List<int>() : new List<int>(staticData.ModifyAbilities);
             banFlag = staticData.BanFlag;
             carbonModifier = staticData.CarbonModifier;
+            awarenessModifier = staticData.AwarenessModifier;
             priceModifier = staticData.PriceModifier;
             pricePercent = staticData.PricePercent;
             profitModifier = staticData.ProfitModifier;

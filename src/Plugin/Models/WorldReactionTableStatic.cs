@@ -37,6 +37,7 @@ namespace Assets.Script.Plugin.Models
         public List<int> ModifyAbilities { get; set; }
         public int BanFlag { get; set; }
         public float CarbonModifier { get; set; }
+        public float AwarenessModifier { get; set; }
         public short PriceModifier { get; set; }
         public float PricePercent { get; set; }
         public short ProfitModifier { get; set; }
@@ -74,6 +75,7 @@ namespace Assets.Script.Plugin.Models
             ModifyAbilities = csvReader.GetIntList("Modify_Abilities", nLineNumber);
             BanFlag = csvReader.GetInt("Ban_Flag", nLineNumber);
             CarbonModifier = csvReader.GetFloat("Carbon_Modifier", nLineNumber);
+            AwarenessModifier = csvReader.GetFloat("Awareness_Modifier", nLineNumber);
             PriceModifier = csvReader.GetWord("Price_Modifier", nLineNumber);
             PricePercent = csvReader.GetFloat("Price_Percent", nLineNumber);
             ProfitModifier = csvReader.GetWord("Profit_Modifier", nLineNumber);
