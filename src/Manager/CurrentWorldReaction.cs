@@ -38,7 +38,8 @@ namespace Assets.Script.Manager
             COPTIMES,
             REGIONREQUIREMENTTIMES,
             SHELTERBUILDTIMES,
-            REQUIREABILITIES
+            REQUIREABILITIES,
+            CARBONREDUCEPERCENTDIC
         }
 
         /// <summary>
@@ -335,6 +336,16 @@ namespace Assets.Script.Manager
             }
             data[T(SaveLoadItem.BANABILITYDIC)] = listBanAbilityDic;
 
+            List<object> listCarbonReducePercentDic = new List<object>();
+            foreach (var kvp in carbonReducePercentDic)
+            {
+                Dictionary<string, object> entry = new Dictionary<string, object>();
+                entry["k"] = kvp.Key;
+                entry["v"] = kvp.Value;
+                listCarbonReducePercentDic.Add(entry);
+            }
+            data[T(SaveLoadItem.CARBONREDUCEPERCENTDIC)] = listCarbonReducePercentDic;
+
             data[T(SaveLoadItem.GOVERNMENTACTIONTIMES)] = governmentActionTimes;
             data[T(SaveLoadItem.COPTIMES)] = copTimes;
             data[T(SaveLoadItem.REGIONREQUIREMENTTIMES)] = regionRequirementTimes;
@@ -406,6 +417,13 @@ namespace Assets.Script.Manager
             {
                 Dictionary<string, object> item = listBanAbilityDic[iIdx] as Dictionary<string, object>;
                 banAbilityDic.Add(Convert.ToInt32(item["k"]), Convert.ToBoolean(item["v"]));
+            }
+
+            List<object> listCarbonReducePercentDic = data[T(SaveLoadItem.CARBONREDUCEPERCENTDIC)] as List<object>;
+            for (int iIdx = 0; listCarbonReducePercentDic != null && iIdx < listCarbonReducePercentDic.Count; iIdx++)
+            {
+                Dictionary<string, object> item = listCarbonReducePercentDic[iIdx] as Dictionary<string, object>;
+                carbonReducePercentDic.Add(Convert.ToInt32(item["k"]), Convert.ToSingle(item["v"]));
             }
 
             // Only this list is cleared before loading; the dictionaries are not.

@@ -408,6 +408,20 @@ namespace Program.Tests
             Host.ClickEarth(1);
             Engine.RunFrames(150);
             Assert.Equal(50f, DarkForceManager.Instance.DarkForcePoints);
+
+            // Scenario 2: a passed COP's cut of the world's carbon growth outlasts the save.
+            GameRun.EnterScenario(GameRun.NewDataFolder(), EScenarioType.SCENARIO2);
+            GameRun.StartIn(1);
+            NewsManager.Instance.PanelNewsList.Add(new NewsPopup { ID = 1, affectWorldType = "701", priorityType = SequencePriorityType.MUST_SHOW, lastTime = 10 });
+            GameRun.Click("TimeButtons/TimeFast");
+            Engine.RunFrames(14 * FAST_PERIOD);
+            Assert.Equal(0.1f, WorldManager.Instance.currentWorldReaction.carbonReducePercentDic[0]);
+            GameRun.Click("RightContainer/Setting");
+            GameRun.Click("Ingame/SaveAndQuiteGame");
+            Engine.RunFrames(FRAMES_TO_TITLE);
+            GameRun.Click("Menu/Load");
+            Engine.RunFrames(60);
+            Assert.Equal(0.1f, WorldManager.Instance.currentWorldReaction.carbonReducePercentDic[0]);
         }
 
         [Fact]
